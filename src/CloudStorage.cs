@@ -3,8 +3,8 @@ using UnityEngine;
 #region Native Interface
 
 /// <summary>
-/// Public methods forward to static CloudStorage_ helpers. As written, IsReady is always true,
-/// HasValue always false, GetValue returns an empty string, and SetValue and Save store nothing.
+/// Public methods forward to static CloudStorage_ helpers, which hand on to the cloud key-value
+/// store.
 /// </summary>
 public class CloudStorage : NUSingleton<CloudStorage>
 {
@@ -40,30 +40,32 @@ public class CloudStorage : NUSingleton<CloudStorage>
 
     static void CloudStorage_Init()
     {
+        CloudKeyValueStore.Init();
     }
 
     static bool CloudStorage_IsReady()
     {
-        return true;
+        return CloudKeyValueStore.IsReady();
     }
 
     static void CloudStorage_SetValue(string attribute, string value)
     {
+        CloudKeyValueStore.SetValue(attribute, value);
     }
 
     static string CloudStorage_GetValue(string attribute)
     {
-        return string.Empty;
+        return CloudKeyValueStore.GetValue(attribute);
     }
 
     static bool CloudStorage_HasValue(string attribute)
     {
-        return false;
+        return CloudKeyValueStore.HasValue(attribute);
     }
 
     void CloudStorage_Save()
     {
-
+        CloudKeyValueStore.Save();
     }
 }
 

@@ -112,7 +112,7 @@ public class DriverHuman : IDriver
 
 		// SmoothedTargetPos only changes here, so off EASY it keeps its last value, zero after
 		// Awake.
-		if (targetPoint != UnityEngine.Vector3.zero && NUSingletonMonoBehaviour<CupManager>.Instance.GetDifficulty() == Globals.CPU_DIFFICULTY.EASY) // Don't use auto steering without rubber banding.
+		if (targetPoint != UnityEngine.Vector3.zero && NUSingletonMonoBehaviour<CupManager>.Instance.GetDifficulty() == CupManager.eDIFFICULTY.EASY) // Don't use auto steering without rubber banding.
 		{		
 			// Only horizontal speed drives the assist, so jumps and falls don't add to it.
 			Vector3 vel = new Vector3(gameObject.rigidbody.velocity.x, 0, gameObject.rigidbody.velocity.z);

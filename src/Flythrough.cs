@@ -5,14 +5,14 @@ public class Flythrough : MonoBehaviour {
 		// Shows cup title.
 		Globals.eGAMEMODE mode = (Globals.eGAMEMODE)PlayerPrefs.GetInt( "Mode" );
 
-		// Modes other than RACE and TIME_TRIAL show no cup title.
+		// Modes other than RACE and TIMETRIAL show no cup title.
 		if( mode == Globals.eGAMEMODE.RACE )
 		{
 			NUSingletonMonoBehaviour<HUD>.Instance.ShowCupTitle(	NUSingletonMonoBehaviour<CupManager>.Instance.currentCupName,
 			                                                     	NUSingletonMonoBehaviour<CupManager>.Instance.currentTrackName,
 			                                                     	NUSingletonMonoBehaviour<CupManager>.Instance.currentCup );
 		}
-		else if( mode == Globals.eGAMEMODE.TIME_TRIAL )
+		else if( mode == Globals.eGAMEMODE.TIMETRIAL )
 		{
 			NUSingletonMonoBehaviour<HUD>.Instance.ShowCupTitle( "TIME TRIAL",
 			                                                     NUSingletonMonoBehaviour<CupManager>.Instance.currentTrackName,

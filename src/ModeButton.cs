@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-using VS;
 
 /// <summary>
 /// Sends a click to the ModeSelect handler for its mode; any other mode only logs.

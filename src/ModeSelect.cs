@@ -1,5 +1,4 @@
 using UnityEngine;
-using VS;
 
 public class ModeSelect : MonoBehaviour
 {

@@ -1,0 +1,6 @@
+public enum GizmoTypes
+{
+	WIRE,
+	SOLID,
+	NO_COLLIDER
+}

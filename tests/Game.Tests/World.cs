@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on a fresh device: an empty world, PlayerPrefs, billing and cloud, and the
+/// game's static settings back to their start values.
+/// </summary>
+public abstract class World : IDisposable
+{
+	protected World()
+	{
+		Host.Reset();
+		Unibiller.Reset();
+		CloudKeyValueStore.Clear();
+		UnityEngine.Random.seed = 1;
+		Globals.g_autoPlay = false;
+		Globals.g_muteMusic = false;
+		Globals.g_muteSFX = false;
+		Globals.g_bInForceField = false;
+	}
+
+	public void Dispose()
+	{
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+	}
+
+	/// <summary>A GameObject with the named children (paths with '/') and the given components.</summary>
+	protected static GameObject Make(string name, Transform parent = null, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent;
+		foreach (Type t in components)
+			typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+		return go;
+	}
+
+	protected static T Add<T>(GameObject go) where T : Component
+	{
+		return go.AddComponent<T>();
+	}
+}
