@@ -76,7 +76,15 @@ namespace UnityEngine
             if (b == null || b.awoken) return;
             b.awoken = true;
             Send(c, "Awake");
-            if (b.enabledFlag && !b.destroyed && b.go.activeInHierarchy) Send(c, "OnEnable");
+            if (b.enabledFlag && !b.destroyed && b.go.activeInHierarchy) SetLive(b, true);
+        }
+
+        // OnEnable and OnDisable, each once per change.
+        internal static void SetLive(Behaviour b, bool live)
+        {
+            if (b.live == live) return;
+            b.live = live;
+            Send(b, live ? "OnEnable" : "OnDisable");
         }
 
         internal static void ActivateTree(Transform t)
@@ -87,7 +95,7 @@ namespace UnityEngine
                 Behaviour b = c as Behaviour;
                 if (b == null) continue;
                 if (!b.awoken) Activate(b);
-                else if (b.enabledFlag) Send(b, "OnEnable");
+                else if (b.enabledFlag && t.gameObject.activeInHierarchy) SetLive(b, true);
             }
             foreach (Transform child in t.children.ToArray()) ActivateTree(child);
         }
@@ -96,10 +104,10 @@ namespace UnityEngine
         {
             foreach (Component c in t.gameObject.components.ToArray())
             {
-                MonoBehaviour b = c as MonoBehaviour;
+                Behaviour b = c as Behaviour;
                 if (b == null || !b.awoken) continue;
-                b.StopAllCoroutines();
-                if (b.enabledFlag) Send(b, "OnDisable");
+                if (b is MonoBehaviour) ((MonoBehaviour)b).StopAllCoroutines();
+                SetLive(b, false);
             }
             foreach (Transform child in t.children.ToArray())
                 if (child.gameObject.activeSelf) DeactivateTree(child);
@@ -173,7 +181,7 @@ namespace UnityEngine
             {
                 b.StopAllCoroutines();
                 b.invokes.Clear();
-                if (b.enabledFlag && c.go.activeInHierarchy) Send(b, "OnDisable");
+                SetLive(b, false);
                 Send(b, "OnDestroy");
             }
             c.destroyed = true;
@@ -253,6 +261,7 @@ namespace UnityEngine
                 foreach (GameObject go in SceneObjects())
                     if (go.transform.parent == null && !go.keep) DestroyNow(go);
             Application.loadedLevelName = name;
+            Host.levelsLoaded.Add(name);
             Build(builder);
             AsyncOperation.Finished(name);
         }
@@ -358,10 +367,15 @@ namespace UnityEngine
     public static class Host
     {
         public static List<string> log = new List<string>();
+        public static List<string> levelsLoaded = new List<string>();
 
         public static void Reset()
         {
-            foreach (GameObject go in Engine.SceneObjects()) go.destroyed = true;
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             Engine.objects.Clear();
             Engine.toDestroy.Clear();
             Engine.levels.Clear();
@@ -379,6 +393,7 @@ namespace UnityEngine
             Screen.width = 1024;
             Screen.height = 768;
             log.Clear();
+            levelsLoaded.Clear();
             AndroidJavaObject.calls.Clear();
             Application.loadedLevelName = string.Empty;
         }

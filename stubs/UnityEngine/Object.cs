@@ -257,12 +257,13 @@ namespace UnityEngine
                 if (enabledFlag == value) return;
                 enabledFlag = value;
                 if (go.inScene && go.activeInHierarchy && awoken)
-                    Engine.Send(this, value ? "OnEnable" : "OnDisable");
+                    Engine.SetLive(this, value);
             }
         }
 
         internal bool awoken;
         internal bool started;
+        internal bool live;
     }
 
     public class MonoBehaviour : Behaviour

@@ -44,3 +44,21 @@ public abstract class World : IDisposable
 		return go.AddComponent<T>();
 	}
 }
+
+public abstract class BootWorld : World
+{
+	/// <summary>Frames of the engine with the loading animator played as its controller would.</summary>
+	protected static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Host.Step();
+			Scenes.PlayLoadingAnimator();
+		}
+	}
+
+	protected static bool LoadingScreenUp
+	{
+		get { return GameObject.Find("LoadingRoot") != null; }
+	}
+}
