@@ -76,6 +76,7 @@ public static class Scenes
 		Child(ui, "InfoPanel/Text", typeof(Text));
 		Child(ui, "BusyPanel", typeof(MenuScreen));
 		Child(ui, "BabyGate", typeof(BabyGate));
+		Child(ui, "BabyGate/Text", typeof(Text));
 		Child(ui, "PurchaseEmitter", typeof(ParticleSystem));
 		ui.gameObject.AddComponent<GlobalUIPrefab>();
 		Child(null, "Bootstrap", typeof(Bootstrap));

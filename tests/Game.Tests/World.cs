@@ -25,7 +25,8 @@ public abstract class World : IDisposable
 
 	public void Dispose()
 	{
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+		string errors = string.Join("\n", Host.log.FindAll(l => l.StartsWith("Exception")));
+		Assert.True(errors.Length == 0, errors);
 	}
 
 	/// <summary>A GameObject with the named children (paths with '/') and the given components.</summary>
