@@ -159,3 +159,29 @@ public abstract class MenuWorld : BootWorld
 		tracks.RecordText = Label(k, "Record");
 	}
 }
+
+public abstract class ChoosingWorld : MenuWorld
+{
+	/// <summary>A one-finger drag across a swipe area, dx pixels to the right.</summary>
+	protected static void Swipe(SwipeAndClick area, float dx)
+	{
+		area.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData { position = new Vector2(500, 300) });
+		area.OnEndDrag(new UnityEngine.EventSystems.PointerEventData { position = new Vector2(500 + dx, 300) });
+	}
+
+	protected static void Show(MainMenu.eMenuScreens screen)
+	{
+		UnityEngine.Object.FindObjectOfType<MainMenu>().SetActiveScreen(screen);
+		Host.RunFor(1);
+	}
+
+	protected static string Label(string path)
+	{
+		return Screen(path).GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	protected static GameObject Confirm
+	{
+		get { return GameObject.Find("GlobalUIPrefab/ConfirmPanel"); }
+	}
+}
