@@ -44,7 +44,7 @@ public static class Scenes
 		Host.RegisterLevel("GlobalUI", GlobalUI);
 		Host.Prefab("Characters/Craner", () =>
 		{
-			GameObject crane = Child(null, "Craner", typeof(Craner));
+			GameObject crane = Child(null, "Craner", typeof(Craner), typeof(MeshRenderer));
 			Child(crane.transform, "controller");
 			Child(crane.transform, "claws", typeof(CranerClaws), typeof(Animator));
 			return crane;

@@ -46,6 +46,7 @@ public abstract class RaceWorld : BootWorld
 		kart.AddComponent<Rigidbody>().mass = 100;
 		kart.AddComponent<BoxCollider>();
 		kart.AddComponent<SphereCollider>();
+		kart.AddComponent<AudioSource>();
 		IDriveTrain train = kart.AddComponent<IDriveTrain>();
 		List<WheelCollider> wheels = new List<WheelCollider>();
 		foreach (string w in new[] { "FL", "FR", "RL", "RR" })
@@ -270,6 +271,20 @@ public abstract class RaceWorld : BootWorld
 		CupManager.Instance.SetOpponents(opponents);
 		Level(flythrough: flythrough);
 		Host.Step();
+	}
+
+	/// <summary>A sound asset registered as a blank clip, so the channel that plays it can be found.</summary>
+	protected static AudioClip Clip(string path, float length = 1)
+	{
+		AudioClip clip = new AudioClip { name = path, length = length };
+		Host.RegisterAsset(path, clip);
+		return clip;
+	}
+
+	/// <summary>The SoundManager channel last given this clip, or null.</summary>
+	protected static AudioSource Playing(AudioClip clip)
+	{
+		return Array.Find(SoundManager.Instance.gameObject.GetComponents<AudioSource>(), a => a.clip == clip && a.isPlaying);
 	}
 
 	protected void Countdown()
