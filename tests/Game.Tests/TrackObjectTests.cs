@@ -180,7 +180,9 @@ public class TrackObjectTests : RaceWorld
 		}
 		Assert.Equal(new Vector3(9, 0, -91), barrel.transform.position);
 		Assert.True(barrel.GetComponent<Rigidbody>().isKinematic);
-		Host.RunFor(9.9f);
+		Host.RunFor(9.8f);
+		Assert.Equal(new Vector3(9, 0, -91), barrel.transform.position);
+		Host.RunFor(0.3f);
 		Assert.Equal(new Vector3(5, 0, 5), barrel.transform.position);
 		Assert.False(barrel.GetComponent<Rigidbody>().isKinematic);
 	}
