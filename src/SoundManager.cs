@@ -203,7 +203,7 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
         // Slot choice: the first idle channel wins; otherwise the earliest-started playing channel
         // whose priority value is at least the requested one is replaced.
         int idx = -1;
-        int meltIdx = 0;
+        int meltIdx = -1;
         float meltTime = -1.0f;
         int currIdx = 0;
 
