@@ -106,6 +106,35 @@ public class ChoosingTests : ChoosingWorld
 	}
 
 	[Fact]
+	public void BuyingACupUnlocksItAndTooFewCreditsGoesToTheStoreAndBack()
+	{
+		PurchaseManager.Instance.AddCredits(1200);
+		CupSelect cups = Get<CupSelect>("CupSelect");
+		Show(MainMenu.eMenuScreens.CUPSELECT);
+		Swipe(cups.SwipeArea, -40);
+		Host.RunFor(1);
+		Swipe(cups.SwipeArea, -40);
+		Host.RunFor(1);
+		cups.OnSelect();
+		Assert.Equal("Would you like to buy Scrapyard for 1000 credits?", Confirm.transform.Find("Text").GetComponent<Text>().text);
+		Confirm.GetComponent<ConfirmScreen>().YesButtonPressed();
+		Assert.True(UnlockManager.Instance.IsUnlocked(UnlockManager.eProduct.SCRAPYARD_CUP));
+		Host.RunFor(1);
+		Assert.Equal("200", cups.m_CoinCountText.text);
+
+		Swipe(cups.SwipeArea, 40);
+		Host.RunFor(1);
+		cups.OnSelect();
+		Confirm.GetComponent<ConfirmScreen>().YesButtonPressed();
+		Host.Step();
+		Assert.Equal(new[] { "Store" }, ActiveScreens());
+		Get<StoreScreen>("Store").OnBackPressed();
+		Host.Step();
+		Assert.Equal(new[] { "CupSelect" }, ActiveScreens());
+		Assert.Equal(200, PurchaseManager.Instance.GetCredits());
+	}
+
+	[Fact]
 	public void CupCarouselWrapsStoresTheDifficultyAndPricesLockedCups()
 	{
 		CupSelect cups = Get<CupSelect>("CupSelect");

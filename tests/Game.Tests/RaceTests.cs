@@ -150,19 +150,24 @@ public class RaceTests : RaceWorld
 		Assert.True(GameManager.Instance.IsRaceComplete());
 	}
 
-	[Fact]
-	public void AfterTheThirdRaceTheCupTableLeadsToThePodiumAndBackToTheMenu()
+	/// <summary>The player wins the cup's race at the track index, results and Next, up to the cup table.</summary>
+	CupPlacementStandings WinAndShowTheCupTable(string player, int opponents, int track)
 	{
-		StartRace("Max", 2, CupManager.eDIFFICULTY.HARD);
-		CupManager.Instance.SetTrack(2);
+		StartRace(player, opponents, CupManager.eDIFFICULTY.HARD);
+		CupManager.Instance.SetTrack(track);
 		Countdown();
 		Laps(Player, 3);
 		Host.Send(hud.finished.FinishedDisplay, "OnDone");
 		Host.Step();
 		hud.finished.GetComponentInChildren<RacePlacementStandings>().Next();
 		Host.Step();
+		return hud.finished.GetComponentInChildren<CupPlacementStandings>();
+	}
 
-		CupPlacementStandings table = hud.finished.GetComponentInChildren<CupPlacementStandings>();
+	[Fact]
+	public void AfterTheThirdRaceTheCupTableLeadsToThePodiumAndBackToTheMenu()
+	{
+		CupPlacementStandings table = WinAndShowTheCupTable("Max", 2, 2);
 		Assert.Equal("Max", table.Spots[0].Name.text);
 		Assert.Equal("15", table.Spots[0].Score.text);
 		Assert.Equal("10", table.Spots[2].Score.text);
@@ -184,14 +189,7 @@ public class RaceTests : RaceWorld
 	public void BeforeTheLastRaceTheCupTableLoadsTheNextTrack()
 	{
 		Host.RegisterLevel("CityRace2", () => new GameObject("Track2"));
-		StartRace("Dan", 1, CupManager.eDIFFICULTY.HARD);
-		Countdown();
-		Laps(Player, 3);
-		Host.Send(hud.finished.FinishedDisplay, "OnDone");
-		Host.Step();
-		hud.finished.GetComponentInChildren<RacePlacementStandings>().Next();
-		Host.Step();
-		hud.finished.GetComponentInChildren<CupPlacementStandings>().OnNextPressed();
+		WinAndShowTheCupTable("Dan", 1, 0).OnNextPressed();
 		Frames(40);
 		Assert.Equal("CityRace2", Host.LevelName);
 	}
