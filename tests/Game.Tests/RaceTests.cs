@@ -239,3 +239,17 @@ public class RaceTests : RaceWorld
 		Assert.True(hud.raceDisplay.gameObject.activeSelf);
 	}
 }
+
+public class TimeTrialFlythroughTests : RaceWorld
+{
+	[Fact]
+	public void ATimeTrialFlythroughTitlesItTimeTrialWithTheLastTrophy()
+	{
+		StartRace("Jack", 0, CupManager.eDIFFICULTY.EASY, mode: 0, flythrough: true);
+		CupTitleBar bar = hud.CupTitle.GetComponent<CupTitleBar>();
+		Assert.Equal("TIME TRIAL", bar.CupTitle.text);
+		Assert.Equal("FAST 500", bar.TrackTitle.text);
+		Assert.True(bar.Trophies[4].activeSelf);
+		Assert.False(bar.Trophies[0].activeSelf);
+	}
+}

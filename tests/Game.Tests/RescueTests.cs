@@ -89,7 +89,9 @@ public class CameraTests : RaceWorld
 
 	Vector3 Aim(Vector3 at)
 	{
-		return (at - cameraObject.transform.position).normalized;
+		Vector3 aim = at - cameraObject.transform.position;
+		aim.Normalize();
+		return aim;
 	}
 
 	[Fact]

@@ -28,22 +28,6 @@ public abstract class World : IDisposable
 		string errors = string.Join("\n", Host.log.FindAll(l => l.StartsWith("Exception")));
 		Assert.True(errors.Length == 0, errors);
 	}
-
-	/// <summary>A GameObject with the named children (paths with '/') and the given components.</summary>
-	protected static GameObject Make(string name, Transform parent = null, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent;
-		foreach (Type t in components)
-			typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
-		return go;
-	}
-
-	protected static T Add<T>(GameObject go) where T : Component
-	{
-		return go.AddComponent<T>();
-	}
 }
 
 public abstract class BootWorld : World
