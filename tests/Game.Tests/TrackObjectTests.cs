@@ -104,6 +104,9 @@ public class TrackObjectTests : RaceWorld
 		Assert.True(ai.GetComponent<IDriver>().InSlipZone());
 		Assert.True(Player.GetComponent<IDriver>().InSlipZone());
 		Assert.Equal(CameraTrack.eCameraMode.SLIP, cameraObject.GetComponent<CameraTrack>().CameraMode);
+		Host.RunFor(2);
+		Assert.False(ai.GetComponent<IDriver>().InSlipZone());
+		Assert.Equal(Quaternion.identity.eulerAngles, ai.transform.Find("geo").localRotation.eulerAngles);
 	}
 
 	[Fact]

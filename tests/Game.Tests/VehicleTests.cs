@@ -115,6 +115,20 @@ public class VehicleTests : RaceWorld
 	}
 
 	[Fact]
+	public void SuspensionTravelFollowsTheWheelHitsAndScalesTheWheels()
+	{
+		Race();
+		foreach (WheelCollider w in Player.GetComponentsInChildren<WheelCollider>())
+			w.hit = new WheelHit { point = w.transform.position - new Vector3(0, 1.5f, 0), normal = Vector3.up };
+		Host.Step();
+		Assert.Equal(0.5f, train.GetRearShockDistance(), 3);
+		Assert.Equal(0.5f, train.GetFrontShockDistance(), 3);
+		Host.RunFor(3);
+		Player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Assert.Equal(1 - 0.2f + (1 - (0.2f / 1.2f - 0.5f)) * 0.2f, Player.GetComponent<IVVisual>().rearWheels[0].localScale.x, 3);
+	}
+
+	[Fact]
 	public void SlowGroundSwapsDirtForMud()
 	{
 		Race();
