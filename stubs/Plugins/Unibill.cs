@@ -5,7 +5,7 @@ using System;
 using System.Globalization;
 using UnityEngine;
 
-public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+public enum UnibillState { SUCCESS }
 
 public enum UnibillError { }
 

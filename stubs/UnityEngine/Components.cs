@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse, VelocityChange }
 
     public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
 
@@ -29,7 +29,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: velocity += force * (Time.deltaTime / mass); break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
                 case ForceMode.Impulse: velocity += force / mass; break;
                 default: velocity += force; break;
             }

@@ -423,8 +423,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo)
         {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulerAngles);
-            else rotation = Quaternion.Euler(eulerAngles) * rotation;
+            localRotation = localRotation * Quaternion.Euler(eulerAngles);
         }
 
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
@@ -440,5 +439,5 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self = 1 }
 }
