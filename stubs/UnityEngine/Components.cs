@@ -233,13 +233,12 @@ namespace UnityEngine
     {
         internal bool emitting = true;
         internal bool playing;
-        internal float simulated;
 
         public bool enableEmission { set { emitting = value; } get { return emitting; } }
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = true; }
         public void Play(bool withChildren) { playing = true; }
-        public void Simulate(float t, bool withChildren) { simulated = t; }
+        public void Simulate(float t, bool withChildren) { }
     }
 
     public static class RenderSettings

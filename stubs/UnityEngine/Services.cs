@@ -62,23 +62,20 @@ namespace UnityEngine
     {
         static List<KeyCode> s_keysUp = new List<KeyCode>();
         static bool s_anyKeyDown;
-        static bool s_mouseDown;
 
         public static Touch[] touches { get; set; } = new Touch[0];
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; private set; }
         public static bool anyKeyDown { get { return s_anyKeyDown; } }
         public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
-        public static bool GetMouseButton(int button) { return s_mouseDown && button == 0; }
+        /// <summary>No mouse on the device: touches are the input.</summary>
+        public static bool GetMouseButton(int button) { return false; }
 
         /// <summary>Host: a key released in the next frame (it is also "any key down" then).</summary>
         public static void PressKey(KeyCode key) { s_keysUp.Add(key); s_anyKeyDown = true; }
 
-        /// <summary>Host: the first mouse button held at a position, or released.</summary>
-        public static void SetMouse(bool down, Vector3 position) { s_mouseDown = down; mousePosition = position; }
-
         internal static void EndFrame() { s_keysUp.Clear(); s_anyKeyDown = false; }
 
-        internal static void Reset() { EndFrame(); s_mouseDown = false; mousePosition = Vector3.zero; touches = new Touch[0]; }
+        internal static void Reset() { EndFrame(); touches = new Touch[0]; }
     }
 
     public static class Screen

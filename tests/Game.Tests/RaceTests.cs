@@ -8,8 +8,7 @@ public class RaceTests : RaceWorld
 	[Fact]
 	public void GameBootstrapSpawnsTheFieldFrozenAndTheCountdownLetsItGo()
 	{
-		AudioClip music = new AudioClip();
-		Host.RegisterAsset("Audio/Music/DrivingMusic", music);
+		AudioClip music = Clip("Audio/Music/DrivingMusic");
 		StartRace("Max", 2, CupManager.eDIFFICULTY.HARD);
 
 		Assert.Equal("Max(Clone)", Player.name);
@@ -41,7 +40,7 @@ public class RaceTests : RaceWorld
 		}
 		Assert.Equal(CameraTrack.eCameraMode.FOLLOW, cameraObject.GetComponent<CameraTrack>().CameraMode);
 		Assert.False(hud.countdown.activeSelf);
-		Assert.Contains(SoundManager.Instance.gameObject.GetComponents<AudioSource>(), a => a.clip == music && a.isPlaying);
+		Assert.Single(Playing(music));
 	}
 
 	[Fact]

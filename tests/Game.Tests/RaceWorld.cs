@@ -273,20 +273,6 @@ public abstract class RaceWorld : BootWorld
 		Host.Step();
 	}
 
-	/// <summary>A sound asset registered as a blank clip, so the channel that plays it can be found.</summary>
-	protected static AudioClip Clip(string path, float length = 1)
-	{
-		AudioClip clip = new AudioClip { name = path, length = length };
-		Host.RegisterAsset(path, clip);
-		return clip;
-	}
-
-	/// <summary>The SoundManager channel last given this clip, or null.</summary>
-	protected static AudioSource Playing(AudioClip clip)
-	{
-		return Array.Find(SoundManager.Instance.gameObject.GetComponents<AudioSource>(), a => a.clip == clip && a.isPlaying);
-	}
-
 	protected void Countdown()
 	{
 		Host.Send(hud.countdown, "OnDoneCountdown");

@@ -247,14 +247,13 @@ public class SceneryTests : World
 	[Fact]
 	public void SteamComesAndGoesAndUISoundsPlay()
 	{
-		AudioClip zoom = new AudioClip { length = 1 };
-		Host.RegisterAsset("Audio/UI/sfxZoom", zoom);
+		AudioClip zoom = Clip("Audio/UI/sfxZoom");
 		steam_interval steam = Make<steam_interval>("Steam", typeof(ParticleSystem));
 		Assert.False(steam.GetComponent<ParticleSystem>().enableEmission);
 		Host.RunFor(8.1f);
 		Assert.True(Host.LogContains("show steam"));
 		UISounds sounds = Make<UISounds>("UI");
 		sounds.PlayZoomSound();
-		Assert.Contains(SoundManager.Instance.gameObject.GetComponents<AudioSource>(), a => a.clip == zoom && a.isPlaying);
+		Assert.Single(Playing(zoom));
 	}
 }

@@ -6,18 +6,6 @@ using Xunit;
 
 public class SoundTests : World
 {
-	static AudioClip Clip(string path)
-	{
-		AudioClip clip = new AudioClip { name = path, length = 2 };
-		Host.RegisterAsset(path, clip);
-		return clip;
-	}
-
-	static List<AudioSource> Playing(AudioClip clip)
-	{
-		return new List<AudioSource>(SoundManager.Instance.gameObject.GetComponents<AudioSource>()).FindAll(a => a.clip == clip && a.isPlaying);
-	}
-
 	[Fact]
 	public void TenChannelsReplaceTheEarliestOfNoHigherPriorityAndDropQuickRepeats()
 	{
@@ -25,11 +13,11 @@ public class SoundTests : World
 		AudioClip[] clips = new AudioClip[10];
 		for (int i = 0; i < 10; i++)
 		{
-			clips[i] = Clip("s" + i);
+			clips[i] = Clip("s" + i, 2);
 			sound.Play("s" + i, 1, i == 0 ? 10 : 50);
 			Host.Step();
 		}
-		AudioClip late = Clip("late"), minor = Clip("minor");
+		AudioClip late = Clip("late", 2), minor = Clip("minor", 2);
 		sound.Play("late", 1, 50);
 		Assert.Single(Playing(late));
 		Assert.Single(Playing(clips[0]));
@@ -54,7 +42,7 @@ public class SoundTests : World
 	public void LoopsPlayOncePerPathStopByPathOrAllAndGoSilentWhilePaused()
 	{
 		SoundManager sound = SoundManager.Instance;
-		AudioClip music = Clip("music"), engine = Clip("engine"), beep = Clip("beep");
+		AudioClip music = Clip("music", 2), engine = Clip("engine", 2), beep = Clip("beep", 2);
 		sound.StartLoop("music");
 		sound.StartLoop("music");
 		sound.StartLoop("engine", 1);

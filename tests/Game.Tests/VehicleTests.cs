@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -60,7 +61,7 @@ public class VehicleTests : RaceWorld
 		Assert.False(train.IsBoost());
 		Assert.False(Player.transform.Find("BoostFX").gameObject.activeSelf);
 		Assert.Equal(50, cameraObject.GetComponent<CameraTrack>().targetDOF);
-		Assert.NotNull(Playing(powerDown));
+		Assert.Single(Playing(powerDown));
 	}
 
 	[Fact]
@@ -156,12 +157,12 @@ public class VehicleTests : RaceWorld
 		foreach (WheelCollider w in Player.GetComponentsInChildren<WheelCollider>())
 			w.isGrounded = false;
 		Host.Step();
-		Assert.NotNull(Playing(jump));
+		Assert.Single(Playing(jump));
 		Host.Run(11);
 		foreach (WheelCollider w in Player.GetComponentsInChildren<WheelCollider>())
 			w.isGrounded = true;
 		Host.Step();
-		AudioSource impact = Playing(impacts[0]) ?? Playing(impacts[1]);
+		AudioSource impact = Playing(impacts[0]).Concat(Playing(impacts[1])).Single();
 		Assert.Equal(1.0f, impact.pitch, 3);
 	}
 

@@ -23,6 +23,20 @@ public abstract class World : IDisposable
 		Globals.g_bInForceField = false;
 	}
 
+	/// <summary>A sound asset registered as a blank clip, so the channels that play it can be found.</summary>
+	protected static AudioClip Clip(string path, float length = 1)
+	{
+		AudioClip clip = new AudioClip { name = path, length = length };
+		Host.RegisterAsset(path, clip);
+		return clip;
+	}
+
+	/// <summary>The SoundManager channels playing this clip.</summary>
+	protected static List<AudioSource> Playing(AudioClip clip)
+	{
+		return new List<AudioSource>(SoundManager.Instance.gameObject.GetComponents<AudioSource>()).FindAll(a => a.clip == clip && a.isPlaying);
+	}
+
 	public void Dispose()
 	{
 		string errors = string.Join("\n", Host.log.FindAll(l => l.StartsWith("Exception")));
