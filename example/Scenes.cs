@@ -53,6 +53,7 @@ public static class Scenes
 
 	public static void MainMenu(Action<Transform> moreScreens)
 	{
+		Host.SetTag(Child(null, "Main Camera", typeof(Camera), typeof(AudioSource)), "MainCamera");
 		GameObject menu = new GameObject("MainMenu");
 		Child(menu.transform, "Foreground Canvas/TitleScreen", typeof(TitleScreen), typeof(Animator));
 		Child(menu.transform, "Background Canvas/TitleScreenBG", typeof(Animator));

@@ -90,7 +90,7 @@ public class CupPlacementStandings : MonoBehaviour {
         }
         else
         {
-            NUSingletonMonoBehaviour<LevelLoader>.Instance.LoadLevel("MainMenu");
+            NUSingletonMonoBehaviour<LevelLoader>.Instance.LoadLevel("MainMenu", "GlobalUI");
         }
     }
 

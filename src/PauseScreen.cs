@@ -30,7 +30,7 @@ public class PauseScreen : MenuScreen {
 		// paused.
 		Globals.Pause(false);
 		GameManager.Instance.LevelCleanup();
-		LevelLoader.Instance.LoadLevel("MainMenu");
+		LevelLoader.Instance.LoadLevel("MainMenu", "GlobalUI");
 	}
 
 	public void SettingsButtonPressed()

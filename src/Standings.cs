@@ -126,6 +126,6 @@ public class Standings : MonoBehaviour
 	{
 		GameManager.Instance.LevelCleanup();
 		SoundManager.Instance.Play("Audio/UI/ButtonClick");
-		LevelLoader.Instance.LoadLevel("MainMenu");
+		LevelLoader.Instance.LoadLevel("MainMenu", "GlobalUI");
 	}
 }

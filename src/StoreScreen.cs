@@ -38,6 +38,7 @@ public class StoreScreen : MonoBehaviour
 
     public void OnEnable()
     {
+        m_CoinCountText.text = PurchaseManager.Instance.GetCredits().ToString();
         SoundManager.Instance.Play("Audio/UI/sfxHudOpen");
     }
 

@@ -43,7 +43,7 @@ public class TimeTrialResults : MonoBehaviour
 	public void OnOkPressed()
 	{
 		SoundManager.Instance.Play("Audio/UI/ButtonClick");
-		LevelLoader.Instance.LoadLevel("MainMenu");		
+		LevelLoader.Instance.LoadLevel("MainMenu", "GlobalUI");		
 	}
 	
 	/// <summary>

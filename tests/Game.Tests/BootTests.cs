@@ -22,6 +22,23 @@ public class BootTests : BootWorld
 	}
 
 	[Fact]
+	public void AfterTheBootARaceModeCupLoadsItsFirstTrack()
+	{
+		Host.RegisterLevel("CityOval", () => new GameObject("Track"));
+		Scenes.RegisterBootLevels(MenuWorld.MenuScreens);
+		Scenes.Boot();
+		Frames(30);
+		PlayerPrefs.SetInt("Mode", 1);
+		Object.FindObjectOfType<MainMenu>().SetActiveScreen(MainMenu.eMenuScreens.CUPSELECT);
+		Host.RunFor(1);
+		GameObject cups = GameObject.Find("MainMenu/Foreground Canvas/CupSelect");
+		cups.GetComponent<CupSelect>().OnSelect();
+		Host.Send(cups, "OnFadeOut");
+		Frames(60);
+		Assert.Contains("CityOval", Host.levelsLoaded);
+	}
+
+	[Fact]
 	public void LoadingScreenWaitsForEveryLevelAndForWhoeverHoldsIt()
 	{
 		Scenes.RegisterBootLevels();

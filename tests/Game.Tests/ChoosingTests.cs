@@ -110,6 +110,7 @@ public class ChoosingTests : ChoosingWorld
 	{
 		PurchaseManager.Instance.AddCredits(1200);
 		CupSelect cups = Get<CupSelect>("CupSelect");
+		Show(MainMenu.eMenuScreens.STORE);
 		Show(MainMenu.eMenuScreens.CUPSELECT);
 		Swipe(cups.SwipeArea, -40);
 		Host.RunFor(1);
@@ -128,6 +129,7 @@ public class ChoosingTests : ChoosingWorld
 		Confirm.GetComponent<ConfirmScreen>().YesButtonPressed();
 		Host.Step();
 		Assert.Equal(new[] { "Store" }, ActiveScreens());
+		Assert.Equal("200", Label("Store/Coins"));
 		Get<StoreScreen>("Store").OnBackPressed();
 		Host.Step();
 		Assert.Equal(new[] { "CupSelect" }, ActiveScreens());

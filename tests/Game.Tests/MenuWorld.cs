@@ -18,11 +18,10 @@ public abstract class MenuWorld : BootWorld
 		Scenes.RegisterBootLevels(MenuScreens);
 		Host.Build(() =>
 		{
-			camera = Scenes.Child(null, "Main Camera", typeof(Camera), typeof(AudioSource));
-			Host.SetTag(camera, "MainCamera");
 			Scenes.MainMenu(MenuScreens);
 			Scenes.GlobalUI();
 		});
+		camera = Camera.main.gameObject;
 		menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
 		Host.Step();
 	}
@@ -76,7 +75,7 @@ public abstract class MenuWorld : BootWorld
 		return bars;
 	}
 
-	static void MenuScreens(Transform menu)
+	internal static void MenuScreens(Transform menu)
 	{
 		Transform fg = Scenes.Child(menu, "Foreground Canvas").transform;
 		foreach (string name in new[] { "TransitionMG", "ModeSelectMG", "CharacterSelectMG", "CupSelectMG", "StoreMG", "TrackSelectMG" })

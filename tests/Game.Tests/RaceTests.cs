@@ -181,7 +181,7 @@ public class RaceTests : RaceWorld
 		Assert.Contains("Show", podium.MenuButton.GetComponent<Animator>().triggers);
 		podium.OnMainMenuPressed();
 		Frames(40);
-		Assert.Equal("MainMenu", Host.LevelName);
+		Assert.NotNull(GameObject.Find("MainMenu/Foreground Canvas/TitleScreen"));
 	}
 
 	[Fact]
@@ -212,7 +212,8 @@ public class RaceTests : RaceWorld
 		Assert.True(GameManager.Instance.IsRaceComplete());
 		Assert.True(Host.LogContains("[Chartboost] showInterstitial Quit"));
 		Frames(40);
-		Assert.Equal("MainMenu", Host.LevelName);
+		GameObject.Find("MainMenu/Foreground Canvas/TitleScreen").GetComponent<TitleScreen>().SettingsButtonPressed();
+		Assert.NotNull(GameObject.Find("GlobalUIPrefab/SettingsPanel"));
 	}
 
 	[Fact]

@@ -20,7 +20,6 @@ public abstract class RaceWorld : BootWorld
 		foreach (string name in new[] { "Jack", "Max", "Dan", "BigRig", "Gabby", "Pete" })
 			KartPrefab(name);
 		Host.RegisterLevel("Standings", StandingsLevel);
-		Host.RegisterLevel("MainMenu", () => new GameObject("Menu"));
 	}
 
 	protected static GameObject C(Transform parent, string path, params Type[] components)

@@ -60,7 +60,7 @@ public class TimeTrialTests : RaceWorld
 
 		Results.OnOkPressed();
 		Frames(40);
-		Assert.Equal("MainMenu", Host.LevelName);
+		Assert.NotNull(GameObject.Find("MainMenu/Foreground Canvas/TitleScreen"));
 	}
 
 	[Fact]
