@@ -229,6 +229,7 @@ public class PlayerCharacter : MonoBehaviour {
 
                 if (bIsHuman)
                 {
+                    GameManager.Instance.UpdateRank(gameObject, m_iLap, m_lapColliderCount);
                     GameManager.Instance.PlayerLapComplete();
                 }
             }

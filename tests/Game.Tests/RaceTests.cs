@@ -138,6 +138,24 @@ public class RaceTests : RaceWorld
 	}
 
 	[Fact]
+	public void OvertakingOnTheLastStretchOfTheFinalLapWinsTheRace()
+	{
+		StartRace("Max", 2, CupManager.eDIFFICULTY.HARD);
+		Countdown();
+		GameObject rival = Opponents()[0];
+		Laps(rival, 2);
+		Laps(Player, 2);
+		for (int i = 1; i < 4; i++)
+			Cross(rival, trackers[i]);
+		Laps(Player, 1);
+		Assert.Equal("1st", Text(hud, "Race/Rank/RankValue"));
+		Host.Send(hud.finished.FinishedDisplay, "OnDone");
+		Host.Step();
+		Assert.Equal("Max", hud.finished.GetComponentInChildren<RacePlacementStandings>().Spots[0].Name.text);
+		Assert.Equal(20, PurchaseManager.Instance.GetCredits());
+	}
+
+	[Fact]
 	public void TheRaceAlsoEndsWhenEveryOpponentHasFinished()
 	{
 		StartRace("Max", 2, CupManager.eDIFFICULTY.HARD);
@@ -156,11 +174,30 @@ public class RaceTests : RaceWorld
 		CupManager.Instance.SetTrack(track);
 		Countdown();
 		Laps(Player, 3);
+		return CupTable();
+	}
+
+	/// <summary>The finished race's results, then Next, up to the cup table.</summary>
+	CupPlacementStandings CupTable()
+	{
 		Host.Send(hud.finished.FinishedDisplay, "OnDone");
 		Host.Step();
 		hud.finished.GetComponentInChildren<RacePlacementStandings>().Next();
 		Host.Step();
 		return hud.finished.GetComponentInChildren<CupPlacementStandings>();
+	}
+
+	[Fact]
+	public void AfterTwoRacesTheCupTableShowsTheSummedPoints()
+	{
+		Host.RegisterLevel("CityRace2", () => Level());
+		WinAndShowTheCupTable("Max", 2, 0).OnNextPressed();
+		Frames(40);
+		Countdown();
+		Laps(Opponents()[1], 3);
+		Laps(Player, 3);
+		CupPlacementStandings table = CupTable();
+		Assert.Equal(new[] { "27", "25", "22" }, table.Spots.GetRange(0, 3).ConvertAll(s => s.Score.text));
 	}
 
 	[Fact]
@@ -174,6 +211,7 @@ public class RaceTests : RaceWorld
 		table.OnNextPressed();
 		Frames(40);
 		Assert.Equal("Standings", Host.LevelName);
+		Assert.False(LoadingScreenUp);
 
 		Standings podium = Object.FindObjectOfType<Standings>();
 		Assert.Equal(podium.podium1.position, GameObject.Find("Max(Clone)").transform.position);

@@ -212,6 +212,7 @@ public abstract class RaceWorld : BootWorld
 			row.Score = Label(row.transform, "Score");
 			table.Spots.Add(row);
 		}
+		table.gameObject.SetActive(false);
 		done.OnDoneCupRace = results.gameObject;
 
 		TimeTrialResults times = Add<TimeTrialResults>(f, "TimeTrial");
@@ -237,6 +238,7 @@ public abstract class RaceWorld : BootWorld
 		podium.podium2.position = new Vector3(-3, 0, 0);
 		podium.MenuButton = C(null, "MenuButton", typeof(Animator)).transform;
 		podium.Particles = new List<Transform>();
+		C(null, "Bootstrap", typeof(Bootstrap));
 	}
 
 	protected GameObject Player { get { return GameManager.Instance.GetPlayer(); } }
