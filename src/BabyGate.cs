@@ -13,6 +13,7 @@ public class BabyGate : MenuScreen
         NONE
     }
     Vector2 mBeginDragPos = Vector2.zero;
+    int mPointerId;
     eDir m_Touch1Dir = eDir.NONE;
     Vector2 mBeginDragPos2 = Vector2.zero;
     eDir m_Touch2Dir = eDir.NONE;
@@ -73,6 +74,7 @@ public class BabyGate : MenuScreen
         if (m_currentTouch == 0)
         {
             mBeginDragPos = pdata.position;
+            mPointerId = pdata.pointerId;
             m_currentTouch = 1;
         }
         else
@@ -83,8 +85,8 @@ public class BabyGate : MenuScreen
     }
 
     /// <summary>
-    /// Which finger's start is used depends on the touch count, not the pointer id, so with two
-    /// touches the first finger to lift is measured against the second finger's start.
+    /// Each finger's end is measured against its own start, told apart by the pointer id; the touch
+    /// count only picks the direction slot, and both slots must match the target.
     /// </summary>
     public void OnEndDrag(BaseEventData data)
     {
@@ -93,7 +95,7 @@ public class BabyGate : MenuScreen
 
         float diffx = 0;
         float diffy = 0;
-        if (m_currentTouch == 1)
+        if (pdata.pointerId == mPointerId)
         {
             diffx = mBeginDragPos.x - pdata.position.x;
             diffy = mBeginDragPos.y - pdata.position.y;

@@ -30,10 +30,10 @@ public class BounceField : MonoBehaviour
             }
             else if (reflectType == eReflectType.NORMAL)
             {
-                // The y part here is the driver's height rather than a normal component, so this
-                // vector is not unit length.
-                Vector3 norm = new Vector3(-coll.contacts[0].normal.x, d.transform.position.y,
+                // The contact normal is flattened and made unit length, as Reflect needs.
+                Vector3 norm = new Vector3(-coll.contacts[0].normal.x, 0,
                     -coll.contacts[0].normal.z);
+                norm.Normalize();
                 reflect = norm;
                 Debug.Log("reflect: " + reflect + " fwd:" + coll.transform.forward);
             }

@@ -429,6 +429,12 @@ public class CharacterSelect : MonoBehaviour {
     /// </summary>
     public void SelectButtonPressed(bool force)
     {
+        // While a swap is still pending, the pending truck is the one the name tag and stats show.
+        if (m_State == eState.DELAYSHRINKING || m_State == eState.SHRINKING)
+        {
+            m_currentCharacter = m_nextCharacter;
+        }
+
         bool locked = !NUSingletonMonoBehaviour<UnlockManager>.Instance.IsUnlocked(m_Characters[(int)m_currentCharacter].product);
         int cost = NUSingletonMonoBehaviour<UnlockManager>.Instance.GetCost(m_Characters[(int)m_currentCharacter].product);
         string truckname = m_Characters[(int)m_currentCharacter].name;

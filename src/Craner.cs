@@ -37,6 +37,7 @@ public class Craner : MonoBehaviour
     CranerClaws m_claws;
 
     float counter;
+    float localHeightOffset;
 
     void Start()
     {
@@ -70,10 +71,6 @@ public class Craner : MonoBehaviour
 
     void Update()
     {
-        // Reset each frame and only set on the frame a rescue starts, so the DROP check below sees
-        // zero on later frames.
-        float localHeightOffset = 0;
-
         // Only starts a new rescue once the previous one has cleared m_currentDriver in RAISE.
         if (m_currentDriver  == null && m_drivers.Count > 0)
         {
@@ -157,8 +154,8 @@ public class Craner : MonoBehaviour
                 break;
             case eRescuePhase.DROP:
                 transform.position -= new Vector3(0, SPEED * Time.deltaTime, 0);
-                // Stops 10 units above the nav point, plus the rescue point's local height on the
-                // frame the rescue began.
+                // Stops 10 units above the nav point, plus the rescue point's local height, kept
+                // from the frame the rescue began.
                 if (transform.position.y <= m_rescuePoint.y + localHeightOffset + 10f)
                 {
                     m_rescuePhase = eRescuePhase.DROP_PAUSE;

@@ -164,10 +164,12 @@ public class DriverAI : IDriver
             m_fStuckCounter = 0;
         }
 
-        // More than three failed hops hands the driver to the out-of-bounds handling.
+        // More than three failed hops hands the driver to the out-of-bounds handling, once; the
+        // hops count again from the rescue.
         if (m_fUnStuckAttempts > 3)
         {
 			GameManager.Instance.DriverOutOfBounds(gameObject);
+			m_fUnStuckAttempts = 0;
         }
 
         if (rotationPoint == Vector3.zero && currentNavPos != null)

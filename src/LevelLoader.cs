@@ -115,7 +115,8 @@ public class LevelLoader : NUSingletonMonoBehaviour<LevelLoader>
 
         loadScreen.DestroyAndFadeOut();
 
-        while (loadScreen.GetVisibility() > 0)
+        // The screen reports 0.1 while it fades and is gone once the fade destroys it.
+        while (loadScreen != null && loadScreen.GetVisibility() > 0)
         {
 
             yield return new WaitForSeconds(0.1f);

@@ -51,7 +51,7 @@ public class LockToFrustum : MonoBehaviour
     {
         Plane p = new Plane( AttachCamera.transform.forward, AttachCamera.transform.position );
 
-        float distance = p.GetDistanceToPoint( this.transform.position );
+        float distance = p.GetDistanceToPoint( this.transform.position - Offset );
 
         // An object exactly on the camera plane falls back to depth 94 so the edge is not
         // collapsed to zero.
@@ -64,8 +64,9 @@ public class LockToFrustum : MonoBehaviour
         float frustumHeight = 2.0f * distance * Mathf.Tan( AttachCamera.fieldOfView * 0.5f * Mathf.Deg2Rad );
         float frustumWidth = frustumHeight * AttachCamera.aspect;
 
-        // An axis set to None keeps its current local coordinate.
-        Vector3 localPos = this.transform.localPosition;
+        // Taken back, like the depth above, to the camera-relative coordinates built below before
+        // the offset, so an axis set to None keeps the object where it is.
+        Vector3 localPos = this.transform.position - AttachCamera.transform.position - Offset;
 
         if( ( HorizSide == eHorizSide.Left ) || ( HorizSide == eHorizSide.Right ) )
         {

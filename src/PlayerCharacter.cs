@@ -21,6 +21,7 @@ public class PlayerCharacter : MonoBehaviour {
     public LapTracker m_currentLapCollider;
     LapTracker m_lastCollider;
     LapTracker m_nextLapCollider;
+    LapTracker m_avgLapCollider;
     Transform bestNext;
     Vector3 avgNext;
     int m_lapColliderCount = 0;
@@ -172,10 +173,10 @@ public class PlayerCharacter : MonoBehaviour {
         {
             // The cached target is recomputed only after the current tracker no longer leads to
             // it.
-            if (!IsNext(m_currentLapCollider, m_nextLapCollider))
+            if (!IsNext(m_currentLapCollider, m_avgLapCollider))
             {
-                m_nextLapCollider = m_currentLapCollider.GetNextLapTracker();
-                avgNext = m_nextLapCollider.GetAverageNav();
+                m_avgLapCollider = m_currentLapCollider.GetNextLapTracker();
+                avgNext = m_avgLapCollider.GetAverageNav();
             }
 
             return avgNext;

@@ -260,8 +260,8 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
         {
             if (info.path == soundPath)
             {
+                // The channel stays in the pool; Play takes it again once it is idle.
                 info.source.Stop();
-                m_channels.Remove(info);
                 break;
             }
         }

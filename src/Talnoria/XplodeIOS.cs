@@ -310,9 +310,10 @@ namespace Talnoria
 
 		public override Exception InitializationError {
 			get {
-				// Never returns null. A new Exception wrapping the native message is built on each
-				// read, even when no error occurred.
-				return new Exception (XPLInitializationError ());
+				// Null when the native side reports no error; otherwise a new Exception wrapping
+				// its message, built on each read.
+				string error = XPLInitializationError ();
+				return string.IsNullOrEmpty (error) ? null : new Exception (error);
 			}
 		}
 

@@ -50,6 +50,7 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public int clickCount { get; set; }
+        public int pointerId { get; set; }
     }
 }
 

@@ -15,6 +15,7 @@ public class BootTests : BootWorld
 		Frames(30);
 		Assert.Equal(new[] { "Loading", "MainMenu", "GlobalUI" }, Host.levelsLoaded);
 		Assert.False(LoadingScreenUp);
+		Assert.False(LevelLoader.Instance.IsScreenVisible());
 		Assert.NotNull(GameObject.Find("MainMenu/Foreground Canvas/TitleScreen"));
 		Assert.NotNull(Object.FindObjectOfType<GlobalUIPrefab>());
 		Assert.True(Host.LogContains("[Chartboost] init"));

@@ -41,10 +41,10 @@ public class ChoosingTests : ChoosingWorld
 		Assert.Equal("PeteLocked(Clone)", Mounted());
 		Assert.Equal("Pete", chars.TruckNameTag.sprite.name);
 		Swipe(chars.SwipeArea, -40);
-		Host.RunFor(1);
-		Assert.Equal("JackTruck(Clone)", Mounted());
+		Host.Step();
+		Assert.Equal("PeteLocked(Clone)", Mounted());
 
-		PressAndFade("CharacterSelect", () => chars.SelectButtonPressed(false));
+		PressAndFade("CharacterSelect", chars.SwipeArea.OnDoubleClick);
 		Assert.Equal("Jack", PlayerPrefs.GetString("Player"));
 		Assert.Equal("Jack", CupManager.Instance.GetPlayer());
 		Assert.Equal(new[] { "CupSelect" }, ActiveScreens());

@@ -126,6 +126,8 @@ public class DrivingTests : RaceWorld
 		Assert.InRange(hops[0], 5f, 5.2f);
 		Assert.InRange(hops[3] - hops[2], 5f, 5.2f);
 		Assert.True(Rescued(ai));
+		Hold(ai, Vector3.zero, 6);
+		Assert.False(Rescued(ai));
 	}
 
 	[Fact]
@@ -143,6 +145,10 @@ public class DrivingTests : RaceWorld
 		Assert.Equal(0, Player.GetComponent<IDriveTrain>().frontWheelColliders[0].motorTorque);
 		Assert.Equal(1, Player.GetComponent<IDriveTrain>().frontWheelColliders[0].brakeTorque);
 		Assert.False(Player.GetComponent<IDriveTrain>().m_bDriving);
+
+		Cross(Player, trackers[0]);
+		Player.GetComponent<PlayerCharacter>().GetNextNavPoint();
+		Assert.Equal(trackers[1].GetAverageNav(), Player.GetComponent<PlayerCharacter>().GetNextAveragePoint());
 	}
 
 	[Fact]

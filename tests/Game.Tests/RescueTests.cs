@@ -35,6 +35,7 @@ public class RescueTests : RaceWorld
 		Cross(ai, trackers[1]);
 		Vector3 target = Player.GetComponent<IDriver>().GetNavPos();
 		Player.transform.position = new Vector3(50, 0, 50);
+		Host.Build(() => C(Player.transform, "RescuePoint").transform.localPosition = new Vector3(0, 3, 0));
 		Craner crane = Object.FindObjectOfType<Craner>();
 		Transform pivot = crane.transform.Find("controller");
 
@@ -49,13 +50,15 @@ public class RescueTests : RaceWorld
 
 		Host.RunFor(1.1f);
 		Assert.Equal(pivot, Player.transform.parent);
-		Assert.Equal(new Vector3(50, 0, 50), crane.transform.position);
+		Assert.Equal(new Vector3(50, 3, 50), crane.transform.position);
 		Host.RunFor(1.1f);
 		Assert.True(crane.transform.position.y >= 30);
 		Host.RunFor(1.1f);
 		Assert.Equal(target.x, Player.transform.position.x, 2);
 		Assert.Equal(target.z, Player.transform.position.z, 2);
 		Assert.True(Held(Player));
+		Host.RunFor(0.3f);
+		Assert.InRange(crane.transform.position.y, target.y + 11.6f, target.y + 13);
 
 		Host.RunFor(1);
 		Assert.Null(Player.transform.parent);

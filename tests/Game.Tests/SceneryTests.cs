@@ -72,6 +72,11 @@ public class SceneryTests : World
 		Host.Step();
 		float height = 2 * 10 * Mathf.Tan(30 * Mathf.Deg2Rad);
 		Near(new Vector3(height * 1024 / 768 / 2, height / 2, 10), locked.transform.position);
+
+		locked.HorizSide = LockToFrustum.eHorizSide.None;
+		locked.Offset = new Vector3(1, 0, 1);
+		Host.Run(3);
+		Near(new Vector3(height * 1024 / 768 / 2, height * 0.9f / 2, 10), locked.transform.position);
 	}
 
 	[Fact]

@@ -36,6 +36,12 @@ public class SoundTests : World
 		Host.Run(4);
 		sound.Play("s3");
 		Assert.Equal(2, Playing(clips[3]).Count);
+
+		sound.Stop("s3");
+		Host.RunFor(2);
+		for (int i = 0; i < 10; i++)
+			sound.Play("s" + i);
+		Assert.All(clips, clip => Assert.Single(Playing(clip)));
 	}
 
 	[Fact]

@@ -10,9 +10,9 @@ public class StoreTests : ChoosingWorld
 		return GameObject.Find("GlobalUIPrefab/" + name);
 	}
 
-	static void Drag(string what, float x, float y)
+	static void Drag(string what, float x, float y, int finger = 0)
 	{
-		Host.Send(Panel("BabyGate"), what, new PointerEventData { position = new Vector2(x, y) });
+		Host.Send(Panel("BabyGate"), what, new PointerEventData { position = new Vector2(x, y), pointerId = finger });
 	}
 
 	/// <summary>The gate's asked direction as a screen offset, read from its text.</summary>
@@ -25,12 +25,16 @@ public class StoreTests : ChoosingWorld
 		return new Vector2(0, -40);
 	}
 
-	static void TwoFingerSwipe(Vector2 d)
+	/// <summary>Two fingers 100 pixels apart swipe by d; the one that touched first lifts last, or first.</summary>
+	static void TwoFingerSwipe(Vector2 d, bool firstLiftsFirst = false)
 	{
-		Drag("OnBeginDrag", 100, 100);
-		Drag("OnBeginDrag", 200, 100);
-		Drag("OnEndDrag", 200 + d.x, 100 + d.y);
-		Drag("OnEndDrag", 100 + d.x, 100 + d.y);
+		Drag("OnBeginDrag", 100, 100, 0);
+		Drag("OnBeginDrag", 200, 100, 1);
+		if (firstLiftsFirst)
+			Drag("OnEndDrag", 100 + d.x, 100 + d.y, 0);
+		Drag("OnEndDrag", 200 + d.x, 100 + d.y, 1);
+		if (!firstLiftsFirst)
+			Drag("OnEndDrag", 100 + d.x, 100 + d.y, 0);
 	}
 
 	static void Buy(StoreButton.creditTypes pack)
@@ -58,6 +62,10 @@ public class StoreTests : ChoosingWorld
 		Assert.Null(Panel("BusyPanel"));
 		Assert.Equal("Purchase could not be \n completed.", InfoText);
 		Assert.Equal(40, PurchaseManager.Instance.GetCredits());
+
+		Buy(StoreButton.creditTypes.SMALL);
+		TwoFingerSwipe(Asked(), true);
+		Assert.True(Host.LogContains("result for SMALL is: True"));
 	}
 
 	[Fact]

@@ -131,6 +131,7 @@ public class TrackObjectTests : RaceWorld
 		Race();
 		BounceField wall = Place<BounceField>("Wall");
 		wall.reflectType = type;
+		Player.transform.position += new Vector3(0, 2, 0);
 		wall.transform.position = Player.transform.position + new Vector3(0, 0, 5);
 		wall.transform.rotation = Quaternion.Euler(0, 180, 0);
 		Player.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
