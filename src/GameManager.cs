@@ -347,6 +347,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
             // update lap time
             float timeMs = m_lapTimes[m_lapTimes.Count-1]+Time.deltaTime;
             m_lapTimes[m_lapTimes.Count-1] = timeMs;
+            timeMs = Mathf.RoundToInt(timeMs * 100) / 100f;
 			
 			float minutes = Mathf.Floor (timeMs / 60);
 			float seconds = Mathf.Floor (timeMs % 60);

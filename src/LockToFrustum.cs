@@ -30,7 +30,7 @@ public class LockToFrustum : MonoBehaviour
         {
             Debug.LogWarning( "No camera to attach to." );
             this.enabled = false;
-            yield return 0;
+            yield break;
         }
 
         yield return new WaitForEndOfFrame();

@@ -77,8 +77,8 @@ public class Obstacle :  PlaceableObject
 			{	
                 SoundManager.Instance.Play("Audio/Obstacles/sfxPop", UnityEngine.Random.Range(0.9f,1.1f));
 			}
-			
-            SoundManager.Instance.Play(soundPath, UnityEngine.Random.Range(0.9f,1.1f));
+			else
+                SoundManager.Instance.Play(soundPath, UnityEngine.Random.Range(0.9f,1.1f));
 			
 		}
     }

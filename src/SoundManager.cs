@@ -119,6 +119,7 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
             if (info.path == soundPath)
             {
                 info.source.Stop();
+                Destroy(info.source);
                 // The break right after Remove keeps the foreach from stepping the modified list
                 // again.
                 m_loopChannels.Remove(info);
@@ -133,18 +134,19 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
         while (m_loopChannels.Count > 0)
         {
             m_loopChannels[0].source.Stop();
+            Destroy(m_loopChannels[0].source);
             m_loopChannels.RemoveAt(0);
         }
     }
 
     public void MuteLooping(bool mute)
     {
+        m_loopMuted = mute;
         foreach (loopInfo info in m_loopChannels)
         {
             if (mute)
             {
                 info.source.volume = 0;
-                m_loopMuted = true;
             }
             else
             {
@@ -153,7 +155,6 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
                 {
                     info.source.volume = DEFAULT_VOLUME;
                 }
-                m_loopMuted = false;
             }
         }
     }

@@ -126,6 +126,8 @@ public class TimeTrialResults : MonoBehaviour
 	/// </summary>
 	string numberToTime(float number)
 	{
+		// Rounded to hundredths first, so 75.996 carries into 01:16:00.
+		number = Mathf.RoundToInt(number * 100) / 100f;
 		float numMinutes = Mathf.Floor(number/60);
 		float numSeconds = Mathf.Floor(number % 60);
 		float numDecs = (number - (numMinutes*60) - (numSeconds)) * 100;

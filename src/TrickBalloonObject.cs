@@ -86,7 +86,7 @@ public class TrickBalloonObject : MonoBehaviour
 		// parent, rotation, match, disable rb, disable collider, run balloons
 		car.GetComponent<Rigidbody>().MoveRotation(transform.rotation);
 		car.transform.parent = transform;
-		car.transform.position = Vector3.zero;
+		car.transform.localPosition = Vector3.zero;
 		// Physics and collision are off so that they don't fight the per-frame snapping in Update.
 		car.GetComponent<Rigidbody>().isKinematic = true;
 		car.GetComponent<Collider>().enabled = false;

@@ -39,7 +39,7 @@ public class TrickBalloons : PlaceableObject
 		car_count++;
 		
 		// instance
-		if (colRoot != null)
+		if (dc != null)
 		{
 			Debug.Log ("Attach car to balloons : " + colRoot.name);
 			
@@ -48,7 +48,7 @@ public class TrickBalloons : PlaceableObject
 			
 			GameObject ghostCar = (GameObject)Instantiate(this.marker_to_spawn, Vector3.zero, Quaternion.identity);
 			ghostCar.transform.parent = transform;
-			ghostCar.transform.position = Vector3.zero;
+			ghostCar.transform.localPosition = Vector3.zero;
 			ghostCar.name = "balloon " + car_count;
 			
 			TrickBalloonObject tricky = ghostCar.GetComponent<TrickBalloonObject>();
