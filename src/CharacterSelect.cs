@@ -378,14 +378,13 @@ public class CharacterSelect : MonoBehaviour {
         // Play noise every drag
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/UI/sfxPoof");
         
-        const int LORRY = 6;
         int nextId = (int)m_currentCharacter;
         // The enum has seven names including NONE, so last is 6 and Repeat wraps within 0..5, e.g.
         // from JACK (0): Repeat(-1, 6) = 5, which is PETE.
         int last= Enum.GetNames(typeof(eCharacterOptions)).Length - 1;
         nextId = (int)Mathf.Repeat(nextId - 1, last);
         
-        if (nextId == LORRY){
+        if (nextId == (int)eCharacterOptions.NONE){
             nextId = (int)Mathf.Repeat(nextId - 1, last);
         }
 
@@ -402,14 +401,13 @@ public class CharacterSelect : MonoBehaviour {
         // Play noise every drag
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/UI/sfxPoof");
 
-        const int LORRY = 6;
         int nextId = (int)m_currentCharacter;
         int last= Enum.GetNames(typeof(eCharacterOptions)).Length - 1;
         // Wraps forward, e.g. from PETE (5): Repeat(6, 6) = 0, which is JACK. From NONE (6) this
         // gives 1.
         nextId = (int)Mathf.Repeat(nextId + 1, last);
 
-        if (nextId == LORRY){
+        if (nextId == (int)eCharacterOptions.NONE){
             nextId = (int)Mathf.Repeat(nextId + 1, last);
         }
 

@@ -73,9 +73,9 @@ public class CupPlacementStandings : MonoBehaviour {
     {
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/UI/ButtonClick");
 
-        // Mode 1 moves on to the next track, or to the final standings once the cup is over. Any
+        // Race mode moves on to the next track, or to the final standings once the cup is over. Any
         // other mode goes back to the main menu.
-        if (PlayerPrefs.GetInt("Mode") == 1)
+        if (PlayerPrefs.GetInt("Mode") == (int)Globals.eGAMEMODE.RACE)
         {
             NUSingletonMonoBehaviour<GameManager>.Instance.LevelCleanup();
 

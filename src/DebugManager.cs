@@ -9,11 +9,11 @@ public class DebugManager : NUSingletonMonoBehaviour<DebugManager>
     {
         if (Input.GetKeyUp(KeyCode.T))
         {
-            PlayerPrefs.SetInt("Mode", 0);
+            PlayerPrefs.SetInt("Mode", (int)Globals.eGAMEMODE.TIMETRIAL);
         }
         if (Input.GetKeyUp(KeyCode.R))
         {
-            PlayerPrefs.SetInt("Mode", 1);
+            PlayerPrefs.SetInt("Mode", (int)Globals.eGAMEMODE.RACE);
         }
 
 		if (Input.GetKeyUp(KeyCode.E))

@@ -71,9 +71,9 @@ public class DriverHuman : IDriver
 	//--------------------
 	bool HitGUI( Vector2 screenPos )
     {
-        // Only layer 7 is tested, up to 100 units, from every camera; the first hit from any
+        // Only the UI layer is tested, up to 100 units, from every camera; the first hit from any
         // camera returns true.
-        int UILayerBitMask = 1 << 7;
+        int UILayerBitMask = 1 << Globals.LAYER_UI;
 
         RaycastHit hit;
         bool hitUI = false;

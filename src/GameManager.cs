@@ -75,8 +75,6 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
 		m_bRaceComplete = false;
 		m_bGameOver = false;
 		
-		// Mode 0 is read as time trial elsewhere in this class, matching TIMETRIAL being the first
-		// enum value.
 		m_eGameMode = (Globals.eGAMEMODE)PlayerPrefs.GetInt("Mode");
 		m_bRaceStarted = false;
 		
@@ -100,7 +98,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
 		string PlayerPrefab = "Characters/" + CupManager.Instance.GetPlayer();
 		
 		// Easy difficulty shortens only non-time-trial modes to 2 laps; time trial keeps 3.
-		if (CupManager.Instance.GetDifficulty()==CupManager.eDIFFICULTY.EASY && PlayerPrefs.GetInt("Mode")!=0)
+		if (CupManager.Instance.GetDifficulty()==CupManager.eDIFFICULTY.EASY && PlayerPrefs.GetInt("Mode")!=(int)Globals.eGAMEMODE.TIMETRIAL)
 			m_iNumberOfLapsRequired = 2;
 		else
 			m_iNumberOfLapsRequired = 3;
@@ -280,7 +278,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
 		
 		bool bRecord = false;
 		
-		if (PlayerPrefs.GetInt("Mode")==0)
+		if (PlayerPrefs.GetInt("Mode")==(int)Globals.eGAMEMODE.TIMETRIAL)
 		{
             float totalTimeMs = 0.0f;
             foreach (float lapTime in m_lapTimes)
@@ -342,7 +340,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
 				SoundManager.Instance.StopLoop("Audio/Music/DrivingMusic");
 		}
 		
-        if (PlayerPrefs.GetInt("Mode") == 0 && m_lapTimes!=null && m_lapTimes.Count>0 && m_bRaceStarted && !m_bRaceComplete)
+        if (PlayerPrefs.GetInt("Mode") == (int)Globals.eGAMEMODE.TIMETRIAL && m_lapTimes!=null && m_lapTimes.Count>0 && m_bRaceStarted && !m_bRaceComplete)
         {
             // update lap time
             float timeMs = m_lapTimes[m_lapTimes.Count-1]+Time.deltaTime;

@@ -137,11 +137,11 @@ public class LapTracker: MonoBehaviour
 		
 			
 			// Quality GOOD, NEUTRAL, BAD maps to 0, 0.5, 1, so weight peaks at 2 where quality
-			// matches rank; leaders favour GOOD and trailers BAD, and difficulty 0 cubes weights
+			// matches rank; leaders favour GOOD and trailers BAD, and easy difficulty cubes weights
 			// to sharpen that.
 			float weight = 2.0f - Mathf.Abs(relativeRank - ((int)np.quality / 2.0f));
 			
-			if ((int)CupManager.Instance.GetDifficulty() == 0)
+			if (CupManager.Instance.GetDifficulty() == CupManager.eDIFFICULTY.EASY)
 			{
 				weight = Mathf.Pow(weight, 3.0f);
 			}

@@ -46,8 +46,7 @@ public class ModeSelect : MonoBehaviour
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play( "Audio/UI/ButtonClick" );
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play( "Audio/UI/sfxHydraulicsDown" );
 
-        // The stored mode value is 1 for Race and 0 for Time Trial.
-        PlayerPrefs.SetInt( "Mode", 1 );    // Mode.Race
+        PlayerPrefs.SetInt( "Mode", (int)Globals.eGAMEMODE.RACE );
 
         m_NextScreen = MainMenu.eMenuScreens.CHARACTERS;
 
@@ -61,7 +60,7 @@ public class ModeSelect : MonoBehaviour
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play( "Audio/UI/ButtonClick" );
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play( "Audio/UI/sfxHydraulicsDown" );
 
-        PlayerPrefs.SetInt( "Mode", 0 );    // Mode.TimeTrial
+        PlayerPrefs.SetInt( "Mode", (int)Globals.eGAMEMODE.TIMETRIAL );
 
         m_NextScreen = MainMenu.eMenuScreens.CHARACTERS;
 
