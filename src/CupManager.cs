@@ -250,11 +250,11 @@ public class CupManager : NUSingletonMonoBehaviour<CupManager>
     /// <summary>
     /// Expects racers in finishing order; the list position selects the points awarded.
     /// </summary>
-    public void RaceComplete(List<GameManager.PlayerStats> m_rank)
+    public void RaceComplete(List<GameManager.PlayerStats> rank)
     {
         int index = 0;
         m_bRankDirty = true;
-        foreach (GameManager.PlayerStats racer in m_rank)
+        foreach (GameManager.PlayerStats racer in rank)
         {
             PlayerPoints ps;
             string driver = racer.driver.GetComponent<PlayerCharacter>().name;

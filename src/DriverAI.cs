@@ -11,7 +11,7 @@ public class DriverAI : IDriver
     LapTracker currentNav;
 
     float m_fStuckCounter;
-    int m_fUnStuckAttempts;
+    int m_iUnStuckAttempts;
 
     float rotationRate = 0.05f;
 
@@ -154,22 +154,22 @@ public class DriverAI : IDriver
                 if (bDebug) Debug.Log(this + " Stuck, attempting to navigate to " + newNav.name + " at " + newNav.position);
                 SetNavPos(newNav);
                 m_fStuckCounter = 0;
-                m_fUnStuckAttempts++;
+                m_iUnStuckAttempts++;
                 rigidbody.AddForce(10 * Vector3.up, ForceMode.VelocityChange);
             }
         }
         else
         {
-            m_fUnStuckAttempts = 0;
+            m_iUnStuckAttempts = 0;
             m_fStuckCounter = 0;
         }
 
         // More than three failed hops hands the driver to the out-of-bounds handling, once; the
         // hops count again from the rescue.
-        if (m_fUnStuckAttempts > 3)
+        if (m_iUnStuckAttempts > 3)
         {
 			GameManager.Instance.DriverOutOfBounds(gameObject);
-			m_fUnStuckAttempts = 0;
+			m_iUnStuckAttempts = 0;
         }
 
         if (rotationPoint == Vector3.zero && currentNavPos != null)
@@ -183,8 +183,8 @@ public class DriverAI : IDriver
         if (currentNav != null && !InSlipZone() && enabled)
         {
             Vector3 vel = new Vector3(gameObject.rigidbody.velocity.x, 0, gameObject.rigidbody.velocity.z);
-            float left_vel = vel.magnitude;
-            float curr_nav_dist = left_vel;
+            float flat_speed = vel.magnitude;
+            float curr_nav_dist = flat_speed;
 
             if (currentNavPos != null)
             {
@@ -199,9 +199,9 @@ public class DriverAI : IDriver
             steering.RotateVehicleToward(transform.position + rotationPoint + transform.right * driftBias * 0.5f);
 
             driveTrain.Drive();
-            float modNavDist = Mathf.Clamp(left_vel / curr_nav_dist, 0.01f, 0.5f);
+            float modNavDist = Mathf.Clamp(flat_speed / curr_nav_dist, 0.01f, 0.5f);
             // Faster speed near the target turns harder; e.g. speed 20 at distance 40 gives 0.05.
-            rotationRate = Mathf.Clamp(left_vel / (curr_nav_dist * 10), 0.01f, 0.5f);
+            rotationRate = Mathf.Clamp(flat_speed / (curr_nav_dist * 10), 0.01f, 0.5f);
         }
         else if (InSlipZone())
         {

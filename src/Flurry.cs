@@ -56,10 +56,10 @@ public class Flurry : NUSingleton<Flurry>
 		
 		// The map holds a single entry whose key is the event name itself and whose value is the
 		// given string.
-		using (AndroidJavaObject job = new AndroidJavaObject("java.util.HashMap", new object[0])) {
+		using (AndroidJavaObject map = new AndroidJavaObject("java.util.HashMap", new object[0])) {
 			// Call `put` via the JNI instead of using helper classes to avoid:
 			// 		"JNI: Init'd AndroidJavaObject with null ptr!"
-			IntPtr putMethod = AndroidJNIHelper.GetMethodID(job.GetRawClass(), "put", "(Ljava/lang/Object;Ljava/lang/Object;)Ljava/lang/Object;");
+			IntPtr putMethod = AndroidJNIHelper.GetMethodID(map.GetRawClass(), "put", "(Ljava/lang/Object;Ljava/lang/Object;)Ljava/lang/Object;");
 			object[] args = new object[2];
 			
 			using (AndroidJavaObject keyO = new AndroidJavaObject("java.lang.String", event_name))
@@ -68,13 +68,13 @@ public class Flurry : NUSingleton<Flurry>
 				{
 					args[0] = keyO;
 					args[1] = valueO;
-					AndroidJNI.CallObjectMethod(job.GetRawObject(), putMethod, AndroidJNIHelper.CreateJNIArgArray(args));
+					AndroidJNI.CallObjectMethod(map.GetRawObject(), putMethod, AndroidJNIHelper.CreateJNIArgArray(args));
 				}
 			}
 			
 			// The map is passed while still inside its using block, so the Java object is alive
 			// for the call.
-			flurryAgent.CallStatic<AndroidJavaObject>("logEvent", event_name, job);
+			flurryAgent.CallStatic<AndroidJavaObject>("logEvent", event_name, map);
 		}
 	}
 	

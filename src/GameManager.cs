@@ -280,19 +280,19 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
 		
 		if (PlayerPrefs.GetInt("Mode")==(int)Globals.eGAMEMODE.TIMETRIAL)
 		{
-            float totalTimeMs = 0.0f;
+            float totalTime = 0.0f;
             foreach (float lapTime in m_lapTimes)
             {
-                totalTimeMs += lapTime;
+                totalTime += lapTime;
             }
 
-            float bestTimeMs = PlayerPrefs.GetFloat(CupManager.Instance.currentTrackName);
+            float bestTime = PlayerPrefs.GetFloat(CupManager.Instance.currentTrackName);
 			// A stored 0 means no best time yet; the stored value is the sum of all lap entries in
-			// seconds despite the Ms names.
-			if ( bestTimeMs == 0.0f || totalTimeMs < bestTimeMs )
+			// seconds.
+			if ( bestTime == 0.0f || totalTime < bestTime )
 			{
 				bRecord = true;
-                PlayerPrefs.SetFloat(CupManager.Instance.currentTrackName, totalTimeMs);
+                PlayerPrefs.SetFloat(CupManager.Instance.currentTrackName, totalTime);
 			}
 		}
 		
@@ -343,15 +343,15 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>
         if (PlayerPrefs.GetInt("Mode") == (int)Globals.eGAMEMODE.TIMETRIAL && m_lapTimes!=null && m_lapTimes.Count>0 && m_bRaceStarted && !m_bRaceComplete)
         {
             // update lap time
-            float timeMs = m_lapTimes[m_lapTimes.Count-1]+Time.deltaTime;
-            m_lapTimes[m_lapTimes.Count-1] = timeMs;
-            timeMs = Mathf.RoundToInt(timeMs * 100) / 100f;
+            float lapTime = m_lapTimes[m_lapTimes.Count-1]+Time.deltaTime;
+            m_lapTimes[m_lapTimes.Count-1] = lapTime;
+            lapTime = Mathf.RoundToInt(lapTime * 100) / 100f;
 			
-			float minutes = Mathf.Floor (timeMs / 60);
-			float seconds = Mathf.Floor (timeMs % 60);
-			// Example: timeMs 75.37 gives minutes 1, seconds 15, hseconds about 37, shown as
+			float minutes = Mathf.Floor (lapTime / 60);
+			float seconds = Mathf.Floor (lapTime % 60);
+			// Example: lapTime 75.37 gives minutes 1, seconds 15, hseconds about 37, shown as
 			// 01:15:37.
-			float hseconds = ((timeMs - minutes * 60) - seconds) * 100;
+			float hseconds = ((lapTime - minutes * 60) - seconds) * 100;
  
 			HUD.Instance.SetTime(minutes.ToString("00") + ":" + seconds.ToString("00") + ":" + hseconds.ToString("00"));
         }

@@ -175,11 +175,11 @@ public class HUDPrefab : MonoBehaviour {
 		// A zero position means no message, so such calls are dropped rather than queued.
 		if (pos != new Vector3(0.0f, 0.0f, 0.0f))
 		{
-			Message temp;
-			temp.msg = msg;
-			temp.pos = pos;
-			temp.color = c;
-		    m_messages.Add(temp);
+			Message message;
+			message.msg = msg;
+			message.pos = pos;
+			message.color = c;
+		    m_messages.Add(message);
 		}
 	}
 	
@@ -288,11 +288,11 @@ public class HUDPrefab : MonoBehaviour {
 	
 	public void ShowCupTitle( string cupTitle, string trackTitle, CupManager.eCUP cup )
 	{
-		CupTitleBar temp = CupTitle.GetComponent<CupTitleBar>();
+		CupTitleBar titleBar = CupTitle.GetComponent<CupTitleBar>();
 		
-		temp.CupTitle.text = cupTitle;
-		temp.TrackTitle.text = trackTitle;
-		temp.SetTrophy( cup );
+		titleBar.CupTitle.text = cupTitle;
+		titleBar.TrackTitle.text = trackTitle;
+		titleBar.SetTrophy( cup );
 		CupTitle.SetActive( true );
 	}
 	

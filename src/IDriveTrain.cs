@@ -174,8 +174,8 @@ public class IDriveTrain : MonoBehaviour
 
 	
 
-	float m_iSlowCounter = 0; 
-    float m_iSlowCounter2 = 0; 
+	float m_fWobblePhase = 0; 
+    float m_fWobbleTime = 0; 
     Vector3 localRot;
 	public void Update()
 	{
@@ -183,11 +183,11 @@ public class IDriveTrain : MonoBehaviour
 		{
 			// Spin-out wobble: the sine speed term ranges 0 to 10, so the visual yaw swings up to
 			// 10 degrees at a varying rate.
-			float speed = ( Mathf.Sin(this.m_iSlowCounter2) + 1 ) * 5f;
-			this.m_iSlowCounter += Time.deltaTime * speed;
-            this.m_iSlowCounter2 += Time.deltaTime;
+			float speed = ( Mathf.Sin(this.m_fWobbleTime) + 1 ) * 5f;
+			this.m_fWobblePhase += Time.deltaTime * speed;
+            this.m_fWobbleTime += Time.deltaTime;
 
-            localRot = new Vector3(0, Mathf.Sin(this.m_iSlowCounter) * 10f, 0);
+            localRot = new Vector3(0, Mathf.Sin(this.m_fWobblePhase) * 10f, 0);
 		}
         else
         {

@@ -77,21 +77,21 @@ public class IVVisual : MonoBehaviour
 			Vector3 d = transform.position - Shadow.transform.position;
 			Shadow.forward = d;
 			
-			Vector3 ah  = new Vector3(Shadow.up.x, 0, Shadow.up.z);
-			Vector3 ae = new Vector3(root.transform.forward.x, 0, root.transform.forward.z);
-			Vector3 ai = new Vector3(root.transform.right.x, 0, root.transform.right.z);
+			Vector3 shadowUp  = new Vector3(Shadow.up.x, 0, Shadow.up.z);
+			Vector3 rootForward = new Vector3(root.transform.forward.x, 0, root.transform.forward.z);
+			Vector3 rootRight = new Vector3(root.transform.right.x, 0, root.transform.right.z);
         
 			// Signed yaw between the shadow's up and the root's forward, both flattened; the sign
 			// comes from which side of root's right the shadow's up falls, so the quad is turned
 			// to match the vehicle's heading.
-			float ag = Vector3.Angle(ae, ah);
-			float af = Vector3.Dot(ah, ai);
-			if (af < 0)
+			float angle = Vector3.Angle(rootForward, shadowUp);
+			float side = Vector3.Dot(shadowUp, rootRight);
+			if (side < 0)
 			{
-				ag = -ag;
+				angle = -angle;
 			}
 			
-			Shadow.transform.Rotate(new Vector3(0, 0, ag));
+			Shadow.transform.Rotate(new Vector3(0, 0, angle));
 		}
 		
 		Vector3 v2 = new Vector3(gameObject.rigidbody.velocity.x, 0, gameObject.rigidbody.velocity.z);
@@ -157,9 +157,9 @@ public class IVVisual : MonoBehaviour
 		{
 			if (DirtParticles)
 			{
-				foreach (ParticleSystem p1 in DirtParticles.GetComponentsInChildren<ParticleSystem>())
+				foreach (ParticleSystem particles in DirtParticles.GetComponentsInChildren<ParticleSystem>())
 				{
-					p1.GetComponent<ParticleSystem>().enableEmission = false;
+					particles.enableEmission = false;
 				}
 			}
 			
@@ -170,9 +170,9 @@ public class IVVisual : MonoBehaviour
 		{
 			if (MudParticles)
 			{
-				foreach (ParticleSystem p1 in MudParticles.GetComponentsInChildren<ParticleSystem>())
+				foreach (ParticleSystem particles in MudParticles.GetComponentsInChildren<ParticleSystem>())
 				{
-					p1.GetComponent<ParticleSystem>().enableEmission = false;
+					particles.enableEmission = false;
 				}
 			}
 			
@@ -191,9 +191,9 @@ public class IVVisual : MonoBehaviour
 				if (m_wheelParticles != null)
 				{
 					m_wheelParticles.gameObject.SetActive(true);
-					foreach (ParticleSystem p1 in m_wheelParticles.GetComponentsInChildren<ParticleSystem>())
+					foreach (ParticleSystem particles in m_wheelParticles.GetComponentsInChildren<ParticleSystem>())
 					{
-						p1.GetComponent<ParticleSystem>().enableEmission = true;
+						particles.enableEmission = true;
 					}
 				}
 			
@@ -211,9 +211,9 @@ public class IVVisual : MonoBehaviour
 			{
 				if (m_wheelParticles != null)
 				{
-					foreach (ParticleSystem p1 in m_wheelParticles.GetComponentsInChildren<ParticleSystem>())
+					foreach (ParticleSystem particles in m_wheelParticles.GetComponentsInChildren<ParticleSystem>())
 					{
-						p1.GetComponent<ParticleSystem>().enableEmission = false;
+						particles.enableEmission = false;
 					}
 				}
 				
@@ -230,9 +230,9 @@ public class IVVisual : MonoBehaviour
 		{
 			if (m_wheelParticles != null)
 			{
-				foreach (ParticleSystem ps1 in m_wheelParticles.GetComponentsInChildren<ParticleSystem>())
+				foreach (ParticleSystem particles in m_wheelParticles.GetComponentsInChildren<ParticleSystem>())
 				{
-					ps1.GetComponent<ParticleSystem>().enableEmission = false;
+					particles.enableEmission = false;
 				}
 			}
 		}
@@ -308,10 +308,10 @@ public class IVVisual : MonoBehaviour
 	private float WheelScaleBySuspension(float suspension)
 	{
 		float distance = (suspension - minSuspension) / (maxSuspension - minSuspension);
-		float hh = 1.0f - (distance - midSuspension);
-		float gg = hh * WHEEL_SCALE_FACTOR;
-		gg = 1.0f - WHEEL_SCALE_FACTOR + gg;
-		return gg;
+		float h = 1.0f - (distance - midSuspension);
+		float scale = h * WHEEL_SCALE_FACTOR;
+		scale = 1.0f - WHEEL_SCALE_FACTOR + scale;
+		return scale;
 	}
 	
 	

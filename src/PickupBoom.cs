@@ -41,19 +41,19 @@ public class PickupBoom : MonoBehaviour
 		if (m_driver != null)
 		{
 			// Boom effect is parented to the collector so it follows it.
-			GameObject a = (GameObject)Instantiate(Resources.Load("FX/BoomFX"));
-			a.GetComponent<HitSprite>().Configure(4.0f, m_driver.transform.position + Vector3.up * 4, 0.7f);
-			a.transform.parent = m_driver.transform;
+			GameObject boom = (GameObject)Instantiate(Resources.Load("FX/BoomFX"));
+			boom.GetComponent<HitSprite>().Configure(4.0f, m_driver.transform.position + Vector3.up * 4, 0.7f);
+			boom.transform.parent = m_driver.transform;
 			
 			SoundManager.Instance.Play("Audio/Obstacles/sfxBoom");
 			
 			
 			IDriver[] drivers = GameObject.FindObjectsOfType<IDriver>();
-			foreach(IDriver i2 in drivers)
+			foreach(IDriver other in drivers)
 			{
-				if (i2 != m_driver)
+				if (other != m_driver)
 				{
-					i2.EnterSlipZone();
+					other.EnterSlipZone();
 				}
 			}
 			

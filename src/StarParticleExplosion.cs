@@ -39,18 +39,18 @@ public class StarParticleExplosion : MonoBehaviour
 		{
 			for (int index=0; index < total; ++index)
 			{
-				GameObject thingee = Instantiate(ParticleMesh) as GameObject;
-				StarTrailParticle thing = thingee.GetComponent<StarTrailParticle>();
+				GameObject star = Instantiate(ParticleMesh) as GameObject;
+				StarTrailParticle particle = star.GetComponent<StarTrailParticle>();
 				
-				thingee.transform.position = transform.position;
+				star.transform.position = transform.position;
 
                 Vector3 direction = UnityEngine.Random.onUnitSphere;
                 // Each star flies along a random unit direction.
-                thingee.transform.rotation = Quaternion.LookRotation(direction, direction);
+                star.transform.rotation = Quaternion.LookRotation(direction, direction);
 
-				thing.Speed = UnityEngine.Random.Range (2f, 4f);
+				particle.Speed = UnityEngine.Random.Range (2f, 4f);
 
-				BillboardQuad bbQuad = thingee.GetComponentInChildren<BillboardQuad>();
+				BillboardQuad bbQuad = star.GetComponentInChildren<BillboardQuad>();
 				bbQuad.m_Cam = BillboardCamera;
 			}
 		}

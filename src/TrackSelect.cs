@@ -67,91 +67,91 @@ public class TrackSelect : MonoBehaviour {
 		
 		if(CupManager.Instance.GetCup() == CupManager.eCUP.CITY)
 		{
-			LevelData city;
+			LevelData track;
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CITY, 0);
-			city.trackIndex = 0;
-			city.materialName = "UI/TrackSelect/City/CityTrack1";	
-			m_Levels.Add (city);
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CITY, 0);
+			track.trackIndex = 0;
+			track.materialName = "UI/TrackSelect/City/CityTrack1";	
+			m_Levels.Add (track);
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CITY, 1);
-			city.trackIndex = 1;
-			city.materialName = "UI/TrackSelect/City/CityTrack2";	
-			m_Levels.Add (city);	
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CITY, 1);
+			track.trackIndex = 1;
+			track.materialName = "UI/TrackSelect/City/CityTrack2";	
+			m_Levels.Add (track);	
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CITY, 2);
-			city.trackIndex = 2;
-			city.materialName = "UI/TrackSelect/City/CityTrack3";	
-			m_Levels.Add (city);		
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CITY, 2);
+			track.trackIndex = 2;
+			track.materialName = "UI/TrackSelect/City/CityTrack3";	
+			m_Levels.Add (track);		
 		}
 		else if(CupManager.Instance.GetCup() == CupManager.eCUP.SCRAPYARD)
 		{
-			LevelData city;
+			LevelData track;
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.SCRAPYARD, 0);
-			city.trackIndex = 0;
-			city.materialName = "UI/TrackSelect/Scrapyard/Scrapyard1";	
-			m_Levels.Add (city);
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.SCRAPYARD, 0);
+			track.trackIndex = 0;
+			track.materialName = "UI/TrackSelect/Scrapyard/Scrapyard1";	
+			m_Levels.Add (track);
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.SCRAPYARD, 1);
-			city.trackIndex = 1;
-			city.materialName = "UI/TrackSelect/Scrapyard/Scrapyard2";	
-			m_Levels.Add (city);	
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.SCRAPYARD, 1);
+			track.trackIndex = 1;
+			track.materialName = "UI/TrackSelect/Scrapyard/Scrapyard2";	
+			m_Levels.Add (track);	
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.SCRAPYARD, 2);
-			city.trackIndex = 2;
-			city.materialName = "UI/TrackSelect/Scrapyard/Scrapyard3";	
-			m_Levels.Add (city);	
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.SCRAPYARD, 2);
+			track.trackIndex = 2;
+			track.materialName = "UI/TrackSelect/Scrapyard/Scrapyard3";	
+			m_Levels.Add (track);	
 		}
 		else if(CupManager.Instance.GetCup() == CupManager.eCUP.CONSTRUCTION)
 		{
-			LevelData city;
+			LevelData track;
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CONSTRUCTION, 0);
-			city.trackIndex = 0;
-			city.materialName = "UI/TrackSelect/Construction/Construction1";	
-			m_Levels.Add (city);
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CONSTRUCTION, 0);
+			track.trackIndex = 0;
+			track.materialName = "UI/TrackSelect/Construction/Construction1";	
+			m_Levels.Add (track);
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CONSTRUCTION, 1);
-			city.trackIndex = 1;
-			city.materialName = "UI/TrackSelect/Construction/Construction2";	
-			m_Levels.Add (city);	
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CONSTRUCTION, 1);
+			track.trackIndex = 1;
+			track.materialName = "UI/TrackSelect/Construction/Construction2";	
+			m_Levels.Add (track);	
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CONSTRUCTION, 2);
-			city.trackIndex = 2;
-			city.materialName = "UI/TrackSelect/Construction/Construction3";	
-			m_Levels.Add (city);					
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.CONSTRUCTION, 2);
+			track.trackIndex = 2;
+			track.materialName = "UI/TrackSelect/Construction/Construction3";	
+			m_Levels.Add (track);					
 		}
 		else
 		{
-			LevelData city;
+			LevelData track;
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.PIPEPEAK, 0);
-			city.trackIndex = 0;
-			city.materialName = "UI/TrackSelect/PipePeak/PipePeak1";	
-			m_Levels.Add (city);
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.PIPEPEAK, 0);
+			track.trackIndex = 0;
+			track.materialName = "UI/TrackSelect/PipePeak/PipePeak1";	
+			m_Levels.Add (track);
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.PIPEPEAK, 1);
-			city.trackIndex = 1;
-			city.materialName = "UI/TrackSelect/PipePeak/PipePeak2";	
-			m_Levels.Add (city);	
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.PIPEPEAK, 1);
+			track.trackIndex = 1;
+			track.materialName = "UI/TrackSelect/PipePeak/PipePeak2";	
+			m_Levels.Add (track);	
 			
-			city = new LevelData();
-			city.name = CupManager.Instance.GetTrackName(CupManager.eCUP.PIPEPEAK, 2);
-			city.trackIndex = 2;
-			city.materialName = "UI/TrackSelect/PipePeak/PipePeak3";	
-			m_Levels.Add (city);					
+			track = new LevelData();
+			track.name = CupManager.Instance.GetTrackName(CupManager.eCUP.PIPEPEAK, 2);
+			track.trackIndex = 2;
+			track.materialName = "UI/TrackSelect/PipePeak/PipePeak3";	
+			m_Levels.Add (track);					
 		}
 		
 		// override material

@@ -79,9 +79,9 @@ public class TrickBalloonObject : MonoBehaviour
 		}
 	}
 	
-	public void AttachCar(GameObject __car)
+	public void AttachCar(GameObject newCar)
 	{
-		car = __car; 
+		car = newCar; 
 		
 		// parent, rotation, match, disable rb, disable collider, run balloons
 		car.GetComponent<Rigidbody>().MoveRotation(transform.rotation);

@@ -12,7 +12,7 @@ public class TrickBalloons : PlaceableObject
 	
 	private List<GameObject> destroy_marker = new List<GameObject>();
 	
-	private IDriver dc;
+	private IDriver driver;
 		
 	void OnTriggerEnter(Collider coll)
 	{
@@ -26,34 +26,34 @@ public class TrickBalloons : PlaceableObject
 		
 		if (colRoot.GetComponent<DriverHuman>() != null)
 		{
-			dc = (DriverHuman)colRoot.GetComponent<DriverHuman>();
+			driver = (DriverHuman)colRoot.GetComponent<DriverHuman>();
 		}
 		else
 		{
-			dc = (DriverAI)colRoot.GetComponent<DriverAI>();
+			driver = (DriverAI)colRoot.GetComponent<DriverAI>();
 		}
 		
-		Debug.Log(dc);
+		Debug.Log(driver);
 		
 		// The counter only keeps the spawned names distinct, as in "balloon 1" and "balloon 2".
 		car_count++;
 		
 		// instance
-		if (dc != null)
+		if (driver != null)
 		{
 			Debug.Log ("Attach car to balloons : " + colRoot.name);
 			
 			// sound
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/Obstacles/sfxTrickEffect");
 			
-			GameObject ghostCar = (GameObject)Instantiate(this.marker_to_spawn, Vector3.zero, Quaternion.identity);
-			ghostCar.transform.parent = transform;
-			ghostCar.transform.localPosition = Vector3.zero;
-			ghostCar.name = "balloon " + car_count;
+			GameObject balloon = (GameObject)Instantiate(this.marker_to_spawn, Vector3.zero, Quaternion.identity);
+			balloon.transform.parent = transform;
+			balloon.transform.localPosition = Vector3.zero;
+			balloon.name = "balloon " + car_count;
 			
-			TrickBalloonObject tricky = ghostCar.GetComponent<TrickBalloonObject>();
+			TrickBalloonObject balloonObject = balloon.GetComponent<TrickBalloonObject>();
 			
-			tricky.AttachCar(colRoot);
+			balloonObject.AttachCar(colRoot);
 		}
 	}
 	
