@@ -44,7 +44,7 @@ public class Craner : MonoBehaviour
         m_drivers = new List<GameObject>();
         m_pivot = transform.Find("controller");
         m_claws = GetComponentInChildren<CranerClaws>();
-        m_claws.SetCloseAmount(0, 10f); ;
+        m_claws.SetCloseAmount(0, 10f);
         Show(false);
     }
 

@@ -154,7 +154,7 @@ public class CupSelect : MonoBehaviour {
 		SoundManager.Instance.Play( "Audio/UI/ButtonClick" );
 
 		m_origPos = LevelSelectGeo.localPosition;
-		m_targetPos = m_origPos + new Vector3( (float)offset, 0, 0);
+		m_targetPos = m_origPos + new Vector3( offset, 0, 0);
 
 		m_InterpTime = 0;
 
@@ -317,7 +317,7 @@ public class CupSelect : MonoBehaviour {
 				// Forward moves use +60. Backward moves use 0, because their -60 shift is applied
 				// before the slide starts.
 				if( m_LimboTransform != null ) {
-					m_LimboTransform.position += new Vector3( (float)m_LimboOffset, 0, 0 );
+					m_LimboTransform.position += new Vector3( m_LimboOffset, 0, 0 );
 				}
 
 			}

@@ -115,7 +115,7 @@ public class HUDPrefab : MonoBehaviour {
 		}
 		if ((m_fMessageDelay<=0.0f) && (m_messages.Count>0)) {
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play ("Audio/Obstacles/sfxPop");
-			GameObject go = (GameObject)(Instantiate( m_points, m_messages[0].pos, transform.rotation ));
+			GameObject go = (GameObject)Instantiate( m_points, m_messages[0].pos, transform.rotation );
 			go.name = "message";
 		    // Parenting under the rank text keeps the pop-up inside the HUD canvas.
 		    go.transform.parent = m_Rank.gameObject.transform;

@@ -42,8 +42,8 @@ public class HitSprite : MonoBehaviour
 		gameObject.transform.rotation = Camera.main.transform.localRotation;
 		if (lifeTime > 0)
 		{
-			Color c = (spriteRenderer.material).color;
-			(spriteRenderer.material).color = new Color (c.r, c.g, c.b ,lifeTime/originalLifetime);
+			Color c = spriteRenderer.material.color;
+			spriteRenderer.material.color = new Color (c.r, c.g, c.b ,lifeTime/originalLifetime);
 			// Lerp runs from 3 at the end back to m_scale at the start, since the ratio falls from
 			// 1 to 0.
 			gameObject.transform.localScale = Vector3.Lerp (new Vector3(m_scale, m_scale, m_scale), new Vector3(3.0f, 3.0f, 3.0f), lifeTime/originalLifetime);

@@ -66,7 +66,7 @@ public class IVVisual : MonoBehaviour
 			
 			if (m_mainLight != null)
 			{
-				v = new Vector3(-m_mainLight.transform.forward.x, -m_mainLight.transform.forward.y, -m_mainLight.transform.forward.z);
+				v = -m_mainLight.transform.forward;
 			}
 			
 			v.Normalize();

@@ -85,7 +85,7 @@ public class LapTracker: MonoBehaviour
 		}
 		
 		// With no children count is 0 and the division yields NaN components.
-		return sum / (float)count;
+		return sum / count;
 	}
 	
 	/// <summary>
@@ -174,12 +174,10 @@ public class LapTracker: MonoBehaviour
 		
 			foreach(NavPoint np in candidates)
 			{
-				NavPoint  npp = np.GetComponent<NavPoint>();
-				
-				if (npp.GetWeight() > maxWeight)
+				if (np.GetWeight() > maxWeight)
 				{
-					maxWeight = npp.GetWeight();
-					highestCandidate = npp;
+					maxWeight = np.GetWeight();
+					highestCandidate = np;
 				}
 			}
 			

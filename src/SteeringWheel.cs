@@ -91,7 +91,7 @@ public class SteeringWheel : MonoBehaviour {
 		{
 			if (steeringWheelImg.gameObject.transform.localScale.x < origScale.x)
 			{
-				steeringWheelImg.gameObject.transform.localScale = Vector3.Min(new Vector3(steeringWheelImg.gameObject.transform.localScale.x, steeringWheelImg.gameObject.transform.localScale.y, steeringWheelImg.gameObject.transform.localScale.z) 
+				steeringWheelImg.gameObject.transform.localScale = Vector3.Min(steeringWheelImg.gameObject.transform.localScale 
 				                                                               + new Vector3(Time.deltaTime * growRate, Time.deltaTime * growRate, Time.deltaTime * growRate), origScale);
 			}
 
@@ -100,7 +100,7 @@ public class SteeringWheel : MonoBehaviour {
 		{
 			if (steeringWheelImg.gameObject.transform.localScale.x > 0)
 			{
-							steeringWheelImg.gameObject.transform.localScale = Vector3.Max(new Vector3(steeringWheelImg.gameObject.transform.localScale.x, steeringWheelImg.gameObject.transform.localScale.y, steeringWheelImg.gameObject.transform.localScale.z) 
+							steeringWheelImg.gameObject.transform.localScale = Vector3.Max(steeringWheelImg.gameObject.transform.localScale 
 				                                                               - new Vector3(Time.deltaTime * shrinkRate, Time.deltaTime * shrinkRate, Time.deltaTime * shrinkRate), Vector3.zero);
 			}
 		}

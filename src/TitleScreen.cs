@@ -17,7 +17,7 @@ public class TitleScreen : MonoBehaviour {
 	public void Awake()
 	{
 		// The menu controller sits two levels up in the hierarchy.
-		m_MainMenu = (MainMenu)transform.parent.parent.GetComponent<MainMenu>();
+		m_MainMenu = transform.parent.parent.GetComponent<MainMenu>();
 		m_anim = gameObject.GetComponent<Animator>();
 	}
 	

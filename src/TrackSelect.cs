@@ -48,7 +48,7 @@ public class TrackSelect : MonoBehaviour {
 
 	void Awake()
 	{
-		m_MainMenu = (MainMenu)transform.parent.parent.GetComponent<MainMenu>();
+		m_MainMenu = transform.parent.parent.GetComponent<MainMenu>();
 		
 		SwipeArea.OnDoubleClick = OnDoubleClick;
 		SwipeArea.OnDragLeft = OnDragLeft;

@@ -10,7 +10,7 @@ public class Transition : MonoBehaviour {
 	public void OnFadeOut()
 	{
 		// The menu controller sits two levels up in the hierarchy.
-		MainMenu parent = ((MainMenu)transform.parent.parent.GetComponent<MainMenu>());
+		MainMenu parent = transform.parent.parent.GetComponent<MainMenu>();
 		parent.SetActiveScreen(MainMenu.eMenuScreens.MODE);
 	}
 }

@@ -26,11 +26,11 @@ public class TrickBalloons : PlaceableObject
 		
 		if (colRoot.GetComponent<DriverHuman>() != null)
 		{
-			driver = (DriverHuman)colRoot.GetComponent<DriverHuman>();
+			driver = colRoot.GetComponent<DriverHuman>();
 		}
 		else
 		{
-			driver = (DriverAI)colRoot.GetComponent<DriverAI>();
+			driver = colRoot.GetComponent<DriverAI>();
 		}
 		
 		Debug.Log(driver);

@@ -95,9 +95,9 @@ public class UnlockManager : NUSingletonMonoBehaviour<UnlockManager>
 				foreach (eProduct prod in System.Enum.GetValues(typeof(eProduct)))
 				{
 					// if cloud returns a valid value, use it
-					if (NUSingleton<CloudStorage>.Instance.HasValue(productIds[(prod)].name))
+					if (NUSingleton<CloudStorage>.Instance.HasValue(productIds[prod].name))
 					{
-						PlayerPrefs.SetString(productIds[(prod)].name, "True");
+						PlayerPrefs.SetString(productIds[prod].name, "True");
 					}
 				}
 			}
@@ -154,7 +154,7 @@ public class UnlockManager : NUSingletonMonoBehaviour<UnlockManager>
 	{		
 		foreach (eProduct prod in System.Enum.GetValues(typeof(eProduct)))
 		{
-			PlayerPrefs.SetString(productIds[(prod)].name, "False");
+			PlayerPrefs.SetString(productIds[prod].name, "False");
 		}
 		
 		NUSingletonMonoBehaviour<PurchaseManager>.Instance.ResetPurchases();
