@@ -23,15 +23,15 @@ public class AwardFader : MonoBehaviour
 	/// </summary>
 	public static void InstantiateIt(float delay, GameObject prefab, Transform parent, int points)
 	{
-		GameObject tmp = (GameObject)Instantiate(prefab);
+		GameObject copy = (GameObject)Instantiate(prefab);
 		
-		tmp.transform.SetParent(parent);
+		copy.transform.SetParent(parent);
 		// Reset after SetParent, which keeps the world position by default.
-		tmp.transform.localPosition = Vector3.zero;
+		copy.transform.localPosition = Vector3.zero;
 			
-		tmp.SetActive(false);
+		copy.SetActive(false);
 		
-		AwardFader fader = tmp.GetComponent<AwardFader>();
+		AwardFader fader = copy.GetComponent<AwardFader>();
 		fader.Award(points, delay);
 	}
 }

@@ -104,25 +104,25 @@ public class Obstacle :  PlaceableObject
 		{
 			// MoveStruct is a value type, so entries are rebuilt with gravity subtracted from dir
 			// each frame instead of changed in place.
-			List <MoveStruct> n = new List <MoveStruct>();
+			List <MoveStruct> moved = new List <MoveStruct>();
 			foreach(MoveStruct v  in m_things)
 			{
 				v.obj.transform.Rotate(v.pitch * Time.deltaTime, v.yaw * Time.deltaTime, v.roll * Time.deltaTime);
 				v.obj.transform.position +=  v.dir * Time.deltaTime;
 				
-				MoveStruct v2 = new MoveStruct();
+				MoveStruct next = new MoveStruct();
 				
-				v2.pitch = v.pitch;
-				v2.yaw = v.yaw;
-				v2.roll = v.roll;
-				v2.obj = v.obj;
-				v2.dir = new Vector3(v.dir.x, v.dir.y - gravity,v.dir.z);
+				next.pitch = v.pitch;
+				next.yaw = v.yaw;
+				next.roll = v.roll;
+				next.obj = v.obj;
+				next.dir = new Vector3(v.dir.x, v.dir.y - gravity,v.dir.z);
 				
-				n.Add(v2);
+				moved.Add(next);
 			}
 			
 			m_things.Clear();
-			m_things = n;
+			m_things = moved;
 		}
 	}
 	

@@ -155,14 +155,14 @@ public class TrackSelect : MonoBehaviour {
 		}
 		
 		// override material
-		int ii = 0;
+		int index = 0;
 		// Assumes exactly three billboards in the same order as the list.
 		foreach (Transform child in LevelSelectGeo)
 		{
 			Transform Billboard = child.transform.Find("Billboard02/Screen");
 			MeshRenderer billRend = Billboard.GetComponent<MeshRenderer>();
-			LevelData item = m_Levels[ii];
-			ii++;
+			LevelData item = m_Levels[index];
+			index++;
 			billRend.material = Resources.Load<Material>(item.materialName);
 		}
 		

@@ -26,11 +26,11 @@ public class WeightedList
 			m_list = new List<weightStruct>();
 		}
 		
-		weightStruct tmp;
-		tmp.obj = o;
-		tmp.weight = weight;
+		weightStruct entry;
+		entry.obj = o;
+		entry.weight = weight;
 		
-		m_list.Add(tmp);
+		m_list.Add(entry);
 
 		m_sum += weight;
 	}
@@ -56,10 +56,10 @@ public class WeightedList
 			return;
 		}
 		
-		weightStruct tmp = m_list[index];
-		float oldWeight = tmp.weight;
-		tmp.weight = weight;
-		m_list[index] = tmp;
+		weightStruct entry = m_list[index];
+		float oldWeight = entry.weight;
+		entry.weight = weight;
+		m_list[index] = entry;
 		
 		// Keeps m_sum equal to the total of the weights without re-summing.
 		m_sum += weight;
