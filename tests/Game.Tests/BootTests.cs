@@ -29,7 +29,7 @@ public class BootTests : BootWorld
 		Scenes.RegisterBootLevels(MenuWorld.MenuScreens);
 		Scenes.Boot();
 		Frames(30);
-		PlayerPrefs.SetInt("Mode", 1);
+		PlayerPrefs.SetInt("Mode", (int)Globals.eGAMEMODE.RACE);
 		Object.FindObjectOfType<MainMenu>().SetActiveScreen(MainMenu.eMenuScreens.CUPSELECT);
 		Host.RunFor(1);
 		GameObject cups = GameObject.Find("MainMenu/Foreground Canvas/CupSelect");

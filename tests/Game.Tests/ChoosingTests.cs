@@ -171,7 +171,7 @@ public class ChoosingTests : ChoosingWorld
 	public void RaceModeCupPicksOpponentsAndLoadsItsFirstTrack(bool hard, int opponents)
 	{
 		Host.RegisterLevel("CityOval", () => new GameObject("Track"));
-		PlayerPrefs.SetInt("Mode", 1);
+		PlayerPrefs.SetInt("Mode", (int)Globals.eGAMEMODE.RACE);
 		CupManager.Instance.SetPlayer("Dan");
 		CupManager.Instance.SetCup(CupManager.eCUP.CITY, 2);
 		CupSelect cups = Get<CupSelect>("CupSelect");
@@ -193,7 +193,7 @@ public class ChoosingTests : ChoosingWorld
 	public void TimeTrialCupGoesToTrackSelectWhichShowsBestTimesAndLoadsTheChosenTrack()
 	{
 		Host.RegisterLevel("CityRace2", () => new GameObject("Track"));
-		PlayerPrefs.SetInt("Mode", 0);
+		PlayerPrefs.SetInt("Mode", (int)Globals.eGAMEMODE.TIMETRIAL);
 		PlayerPrefs.SetFloat("FAST 500", 75.4f);
 		Show(MainMenu.eMenuScreens.CUPSELECT);
 		PressAndFade("CupSelect", Get<CupSelect>("CupSelect").OnSelect);

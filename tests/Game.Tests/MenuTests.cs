@@ -61,14 +61,14 @@ public class MenuTests : MenuWorld
 		menu.SetActiveScreen(MainMenu.eMenuScreens.MODE);
 		Host.Step();
 		PressAndFade("ModeSelect", () => Screen("ModeSelect/RACE").GetComponent<ModeButton>().OnPointerClick(new PointerEventData()));
-		Assert.Equal(1, PlayerPrefs.GetInt("Mode"));
+		Assert.Equal((int)Globals.eGAMEMODE.RACE, PlayerPrefs.GetInt("Mode"));
 		Assert.Equal(new[] { "CharacterSelect" }, ActiveScreens());
 
 		menu.SetActiveScreen(MainMenu.eMenuScreens.MODE);
 		Host.Step();
 		CupManager.Instance.SetOpponents(3);
 		PressAndFade("ModeSelect", () => Screen("ModeSelect/TIMETRIAL").GetComponent<ModeButton>().OnPointerClick(new PointerEventData()));
-		Assert.Equal(0, PlayerPrefs.GetInt("Mode"));
+		Assert.Equal((int)Globals.eGAMEMODE.TIMETRIAL, PlayerPrefs.GetInt("Mode"));
 		Assert.Empty(CupManager.Instance.GetOpponents());
 		Assert.Equal(new[] { "CharacterSelect" }, ActiveScreens());
 
@@ -76,7 +76,7 @@ public class MenuTests : MenuWorld
 		Host.Step();
 		Screen("ModeSelect/NONE").GetComponent<ModeButton>().OnPointerClick(new PointerEventData());
 		Assert.True(Host.LogContains("Yes, you clicked."));
-		Assert.Equal(0, PlayerPrefs.GetInt("Mode"));
+		Assert.Equal((int)Globals.eGAMEMODE.TIMETRIAL, PlayerPrefs.GetInt("Mode"));
 	}
 
 	[Fact]

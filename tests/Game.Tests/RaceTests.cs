@@ -46,7 +46,7 @@ public class RaceTests : RaceWorld
 	[Fact]
 	public void ALevelWithNoStartLineWarnsAndStillStarts()
 	{
-		PlayerPrefs.SetInt("Mode", 1);
+		PlayerPrefs.SetInt("Mode", (int)Globals.eGAMEMODE.RACE);
 		CupManager.Instance.SetPlayer("Jack");
 		CupManager.Instance.SetCup(CupManager.eCUP.CITY, 0);
 		Level(startLine: false);
@@ -283,7 +283,7 @@ public class TimeTrialFlythroughTests : RaceWorld
 	[Fact]
 	public void ATimeTrialFlythroughTitlesItTimeTrialWithTheLastTrophy()
 	{
-		StartRace("Jack", 0, CupManager.eDIFFICULTY.EASY, mode: 0, flythrough: true);
+		StartRace("Jack", 0, CupManager.eDIFFICULTY.EASY, mode: Globals.eGAMEMODE.TIMETRIAL, flythrough: true);
 		CupTitleBar bar = hud.CupTitle.GetComponent<CupTitleBar>();
 		Assert.Equal("TIME TRIAL", bar.CupTitle.text);
 		Assert.Equal("FAST 500", bar.TrackTitle.text);

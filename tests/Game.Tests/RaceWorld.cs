@@ -263,9 +263,9 @@ public abstract class RaceWorld : BootWorld
 	}
 
 	/// <summary>A race set up from the menus, started by the level's GameBootstrap, up to the countdown.</summary>
-	protected void StartRace(string player, int opponents, CupManager.eDIFFICULTY difficulty, int mode = 1, bool flythrough = false)
+	protected void StartRace(string player, int opponents, CupManager.eDIFFICULTY difficulty, Globals.eGAMEMODE mode = Globals.eGAMEMODE.RACE, bool flythrough = false)
 	{
-		PlayerPrefs.SetInt("Mode", mode);
+		PlayerPrefs.SetInt("Mode", (int)mode);
 		CupManager.Instance.SetPlayer(player);
 		CupManager.Instance.SetDifficulty(difficulty);
 		CupManager.Instance.SetCup(CupManager.eCUP.CITY, 0);

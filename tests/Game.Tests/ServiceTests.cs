@@ -208,9 +208,9 @@ public class DebugKeyTests : RaceWorld
 		Countdown();
 		DebugManager keys = DebugManager.Instance;
 		Key(KeyCode.T);
-		Assert.Equal(0, PlayerPrefs.GetInt("Mode"));
+		Assert.Equal((int)Globals.eGAMEMODE.TIMETRIAL, PlayerPrefs.GetInt("Mode"));
 		Key(KeyCode.R);
-		Assert.Equal(1, PlayerPrefs.GetInt("Mode"));
+		Assert.Equal((int)Globals.eGAMEMODE.RACE, PlayerPrefs.GetInt("Mode"));
 		Key(KeyCode.H);
 		Assert.Equal(CupManager.eDIFFICULTY.HARD, CupManager.Instance.GetDifficulty());
 		Key(KeyCode.E);

@@ -18,7 +18,7 @@ public class TimeTrialTests : RaceWorld
 
 	void TimeTrial(float firstLap)
 	{
-		StartRace("Jack", 0, CupManager.eDIFFICULTY.EASY, mode: 0);
+		StartRace("Jack", 0, CupManager.eDIFFICULTY.EASY, mode: Globals.eGAMEMODE.TIMETRIAL);
 		Assert.Empty(Opponents());
 		Assert.True(hud.timeTrialDisplay.gameObject.activeSelf);
 		Assert.Equal("1 / 3", Text(hud, "TimeTrial/Lap/LapValue"));
